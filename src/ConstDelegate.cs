@@ -1,0 +1,2 @@
+public delegate void AfterBuyIAP();
+public delegate void AfterSwitchStageObjectShow();

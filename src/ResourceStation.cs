@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Stash asset of prefab in Resource folder for reusing until correst
+/// </summary>
+
+public class ResourceStation
+{
+    private static ResourceStation _Instance;
+    private const string PATH_RESOURCES = "Resources";
+    private static Dictionary<string, GameObject> _GamgeObjects;
+    private static Dictionary<string, Object> _Assets;
+
+    /// <summary>
+    /// The caches are static but created here, so Instance must be reached before the static Load
+    /// is called. Initialize exists to force that.
+    /// </summary>
+    public ResourceStation()
+    {
+        _GamgeObjects = new Dictionary<string, GameObject>();
+        _Assets = new Dictionary<string, Object>();
+    }
+    public static ResourceStation Instance
+    {
+        get
+        {
+            if (_Instance == null)
+            {
+                _Instance = new ResourceStation();
+            }
+            return _Instance;
+        }
+    }
+    public void Initialize() { }
+    /// <summary>
+    /// The cache key has the form "Dir_name", and the load path has the form "Dir/name" under a
+    /// Resources folder. Both use the enum member's name.
+    /// </summary>
+    private static string Key(eSourceDirectory dir, string fileName)
+    {
+        return string.Format("{0}_{1}", (object)dir, fileName);
+    }
+    private static string GetRelativePath(eSourceDirectory dir, string fileName)
+    {
+        return string.Format("{0}/{1}", (object)dir, fileName);
+    }
+    private static GameObject Load(eSourceDirectory dir, string prefabName)
+    {
+        GameObject obj = GetPrefab(dir, prefabName);
+        obj = GameObject.Instantiate(obj) as GameObject;
+        return obj;
+    }
+    private static GameObject Load(eSourceDirectory dir, string prefabName, Vector3 position, Quaternion rotation)
+    {
+        GameObject obj = GetPrefab(dir, prefabName);
+        obj = GameObject.Instantiate(obj, position, rotation) as GameObject;
+        return obj;
+    }
+    private static GameObject GetPrefab(eSourceDirectory dir, string prefabName)
+    {
+        GameObject obj = GetFromReference(Key(dir, prefabName));
+        if (obj == null)
+            obj = (GameObject)LoadPrefab(dir, prefabName);
+        return obj;
+    }
+    private static GameObject GetFromReference(string prefab)
+    {
+        if (_GamgeObjects.ContainsKey(prefab))
+            return _GamgeObjects[prefab];
+        return null;
+    }
+    /// <summary>
+    /// Caches whatever Resources.Load returns, including null. Add throws if the key is already
+    /// present.
+    /// </summary>
+    private static Object LoadPrefab(eSourceDirectory dir, string prefabName)
+    {
+        Object obj = Resources.Load(GetRelativePath(dir, prefabName), typeof(GameObject)) as Object;
+        _GamgeObjects.Add(Key(dir, prefabName), obj as GameObject);
+        return obj;
+    }
+    /// <summary>
+    /// Public entry point. The new instance is parented to parent; the cached prefab itself is not
+    /// placed in the scene.
+    /// </summary>
+    public static GameObject Load(eSourceDirectory dir, string prefabName, Transform parent)
+    {
+        GameObject obj = GetFromReference(Key(dir, prefabName));
+        if (obj == null)
+            obj = (GameObject)LoadPrefab(dir, prefabName);
+        obj = GameObject.Instantiate(obj, parent) as GameObject;
+        return obj;
+    }
+}
