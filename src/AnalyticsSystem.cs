@@ -3,28 +3,6 @@ using UnityEngine;
 using UnityEngine.Analytics;
 
 /// <summary>
-/// The order follows the tutorial flow. Each value maps to its own event name in FinishStep.
-/// </summary>
-public enum eToturialStep
-{
-    s1_Buy_1stDog,
-    s2_Buy_2ndDog,
-    s3_Fuse,
-    s4_DragDogToRace,
-    s5_WaitToGetMoney,
-    s6_RecallDog,
-    s7_NewBox,
-    s8_BoxClick,
-    s9_Fuse,
-    s10_DragDogToRace,
-    Finish_One_Stage,
-    s12_OpenShop,
-    s13_RatePopup,
-    s14_OpenStage2,
-    Finish_All,
-}
-
-/// <summary>
 /// 事件記錄
 /// </summary>
 public class AnalyticsSystem

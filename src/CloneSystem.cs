@@ -165,7 +165,6 @@ public class CloneSystem : SingletonMono<CloneSystem>, IUpdateMono
             return;
         }
 
-        // idx indexes EmptyDogePlaces, yet the same idx is saved as the slot key below.
         var idx = GetRandomNum(places.Count);
         var dogePlaceState = new DogePlaceState();
         dogePlaceState.IsBoxing = true;
@@ -182,7 +181,7 @@ public class CloneSystem : SingletonMono<CloneSystem>, IUpdateMono
             doge.SetData(dogePlaceState);
         }
 
-        PlayerDataSystem.Instance.SetDogePlaceStateAndSave(idx, dogePlaceState);
+        PlayerDataSystem.Instance.SetDogePlaceStateAndSave(PlaceSystem.Instance.TransformsDogePlaces.IndexOf(places[idx]), dogePlaceState);
     }
 
     public void TutorialCloneDoge(string id = "")
@@ -235,7 +234,7 @@ public class CloneSystem : SingletonMono<CloneSystem>, IUpdateMono
             doge.SetData(dogePlaceState);
         }
 
-        PlayerDataSystem.Instance.SetDogePlaceStateAndSave(idx, dogePlaceState);
+        PlayerDataSystem.Instance.SetDogePlaceStateAndSave(PlaceSystem.Instance.TransformsDogePlaces.IndexOf(places[idx]), dogePlaceState);
     }
 
     int GetRandomNum(int max)
@@ -284,7 +283,7 @@ public class CloneSystem : SingletonMono<CloneSystem>, IUpdateMono
         doge.transform.SetAsFirstSibling();
         var dogePlaceState = Lv1NoBoxState();
         doge.SetData(dogePlaceState);
-        PlayerDataSystem.Instance.SetDogePlaceStateAndSave(idx, dogePlaceState);
+        PlayerDataSystem.Instance.SetDogePlaceStateAndSave(PlaceSystem.Instance.TransformsDogePlaces.IndexOf(places[idx]), dogePlaceState);
     }
 
     public void TutorialDoge1MoveIn(Vector3 startPos, int placeIdx)

@@ -128,7 +128,7 @@ public class Doge : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUp
 
     public void TutorialSet()
     {
-        if ((int)Singleton<PlayerDataSystem>.Instance.CurrStep <= (int)eToturialStep.s5_RecallDog)
+        if ((int)Singleton<PlayerDataSystem>.Instance.CurrStep <= (int)eToturialStep.s6_RecallDog)
         {
             RecallProcessTutorial = new RecallTutorial(TutorialMoveOut);
         }
@@ -654,7 +654,7 @@ public class Doge : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUp
         {
             var p = dogePlaces[i];
 
-            if (p == TransformThis.parent)
+            if (p == TransformThis.parent || !p.gameObject.activeSelf)
             {
                 continue;
             }

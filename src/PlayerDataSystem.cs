@@ -517,8 +517,8 @@ public partial class PlayerDataSystem : Singleton<PlayerDataSystem>
     {
         get
         {
-            // Buying is blocked only strictly between s1_BuyDoge and Finish_One_Stage.
-            return CurrStep > eToturialStep.s1_BuyDoge && CurrStep < eToturialStep.Finish_One_Stage;
+            // Buying is blocked only strictly between s2_Buy_2ndDog and Finish_One_Stage.
+            return CurrStep > eToturialStep.s2_Buy_2ndDog && CurrStep < eToturialStep.Finish_One_Stage;
         }
     }
     public bool CanDragDoge

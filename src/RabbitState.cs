@@ -1,13 +1,5 @@
 using UnityEngine;
 
-public enum RabbitStateNow
-{
-    Idle,
-    LineUp,
-    CircleUp,
-    LineDown,
-    CircleDown
-}
 /// <summary>
 /// Holds the current state. StateUpdate needs a state to have been set first.
 /// </summary>

@@ -92,4 +92,18 @@ public class ResourceStation
         obj = GameObject.Instantiate(obj, parent) as GameObject;
         return obj;
     }
+    /// <summary>
+    /// Loads a plain asset such as a sprite from "Dir/name", cached under the same key form as the
+    /// prefabs; a missing asset is not cached, so a later call tries again.
+    /// </summary>
+    public static T LoadAsset<T>(eSourceDirectory dir, string name) where T : Object
+    {
+        Object asset;
+        if (_Assets.TryGetValue(Key(dir, name), out asset) && asset is T)
+            return (T)asset;
+        T loaded = Resources.Load<T>(GetRelativePath(dir, name));
+        if (loaded != null)
+            _Assets[Key(dir, name)] = loaded;
+        return loaded;
+    }
 }

@@ -3,6 +3,8 @@ using System;
 
 public class UsefullMethod
 {
+    public const long MAX_MONEY = 999999999999999999;
+
     #region 金額字串定義
 
     //常數
@@ -245,14 +247,14 @@ public class UsefullMethod
         switch (dt.Type(id))
         {
             case 0:
-                // Range(0f, 1f) below 0.5 picks variant C, otherwise variant D.
-                name = UnityEngine.Random.Range(0f, 1f) < 0.5f ? SoundName.Doge_S_1_C : SoundName.Doge_S_1_D;
+                // Range(0f, 1f) below 0.5 picks the first voice, otherwise the second.
+                name = UnityEngine.Random.Range(0f, 1f) < 0.5f ? SoundName.Doge_S_1 : SoundName.Doge_S_2;
                 break;
             case 1:
-                name = UnityEngine.Random.Range(0f, 1f) < 0.5f ? SoundName.Doge_S_2_C : SoundName.Doge_S_2_D;
+                name = UnityEngine.Random.Range(0f, 1f) < 0.5f ? SoundName.Doge_M_1 : SoundName.Doge_M_2;
                 break;
             case 2:
-                name = UnityEngine.Random.Range(0f, 1f) < 0.5f ? SoundName.Doge_S_3_C : SoundName.Doge_S_3_D;
+                name = UnityEngine.Random.Range(0f, 1f) < 0.5f ? SoundName.Doge_L_1 : SoundName.Doge_L_2;
                 break;
         }
 
