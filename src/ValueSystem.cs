@@ -162,9 +162,8 @@ public class ValueSystem : SingletonMono<ValueSystem>
     void LevelUp()
     {
         if (Level >= 99) { return; }
-        // Leftover experience carries into the next level; the setter may call LevelUp again
-        // before this call finishes.
-        Exp -= TableStation.Load<ExpTable>().Exp(Level.ToString());
+        // The threshold of the level being left; it is taken off once the level has risen.
+        long need = TableStation.Load<ExpTable>().Exp(Level.ToString());
         long moneyAdd = 0;
         // Every check below uses the new level. For example, reaching 2 through 12 adds a place,
         // and 2 through 10 also adds a footprint place.
@@ -208,6 +207,10 @@ public class ValueSystem : SingletonMono<ValueSystem>
         }
         
         AnalyticsSystem.LevelUp(Level);
+
+        // Leftover experience carries into the next level and is checked against its threshold;
+        // the setter may call LevelUp again.
+        Exp -= need;
     }
 
 
