@@ -5,29 +5,13 @@ using Xunit;
 
 public class MetaTests
 {
-    static void Do(Play play, string commands) => Assert.Equal(string.Empty, play.Do(commands));
-
-    /// <summary>A saved game at the tutorial step, best dog <paramref name="best"/>, the given dogs in slots 0, 1, ...</summary>
-    static void Setup(Play play, eToturialStep step, string best, params string[] board)
-    {
-        play.Host.Quit();
-        var data = Singleton<PlayerDataSystem>.Instance;
-        data.CurrStep = step;
-        data.SetMaxdDogeID(best);
-        for (int i = 0; i < board.Length; i++)
-        {
-            data.SetDogePlaceStateAndSave(i, new DogePlaceState { ID = board[i] });
-        }
-        play.Restart();
-    }
-
     /// <summary>Merges slot a onto slot b and says yes to the new-dog and level-up tips; returns what is open then.</summary>
     static string Merge(Play play, int a, int b)
     {
-        Do(play, "drag PlaceSystem/Slot" + a + " PlaceSystem/Slot" + b + "\nwait 2");
+        play.Ok("drag PlaceSystem/Slot" + a + " PlaceSystem/Slot" + b + "\nwait 2");
         var said = play.Do("click TipsNewDoge/GameObjectButtonYes\nwait 1");
         Assert.True(said == string.Empty, said + play.Show());
-        if (play.Show().Contains("TipsLevelUp")) Do(play, "wait 1\nclick TipsLevelUp/GameObjectButtonYes\nwait 1");
+        if (play.Show().Contains("TipsLevelUp")) play.Ok("wait 1\nclick TipsLevelUp/GameObjectButtonYes\nwait 1");
         return play.Show().Split('\n').First(l => l.StartsWith("open:"));
     }
 
@@ -35,7 +19,7 @@ public class MetaTests
     static string MergeTo(Play play, int level, eToturialStep step = eToturialStep.Finish_All)
     {
         var id = "Doge1_" + (level - 1);
-        Setup(play, step, id, id, id);
+        play.Setup(step, id, id, id);
         return Merge(play, 0, 1);
     }
 
@@ -45,11 +29,11 @@ public class MetaTests
         using (var play = new Play())
         {
             Assert.Equal("open: PopupRate", MergeTo(play, 7, eToturialStep.s13_RatePopup));
-            Do(play, "click PopupRate/GameObjectButtonX\nwait 1");
+            play.Ok("click PopupRate/GameObjectButtonX\nwait 1");
             Assert.Contains("open: \n", play.Show());
             Assert.Equal(eToturialStep.s14_OpenStage2, Singleton<PlayerDataSystem>.Instance.CurrStep);
             Assert.Equal("open: PopupRate", MergeTo(play, 9, eToturialStep.s14_OpenStage2));
-            Do(play, "click PopupRate/GameObjectButtonYes\nwait 1");
+            play.Ok("click PopupRate/GameObjectButtonYes\nwait 1");
             Assert.Contains("OpenURL: market://details?id=com.company.game", play.Log);
             Assert.Contains("open: \n", play.Show());
         }
@@ -62,11 +46,11 @@ public class MetaTests
         {
             Assert.Equal("open: ", MergeTo(play, 8));
             Assert.Equal("open: PopupRate", MergeTo(play, 9));
-            Do(play, "click PopupRate/GameObjectButtonX\nwait 1");
+            play.Ok("click PopupRate/GameObjectButtonX\nwait 1");
             Assert.Equal("open: ", MergeTo(play, 10));
             Assert.Equal("open: ", MergeTo(play, 11));
             Assert.Equal("open: PopupRate", MergeTo(play, 12));
-            Do(play, "click PopupRate/GameObjectButtonYes\nwait 1");
+            play.Ok("click PopupRate/GameObjectButtonYes\nwait 1");
             Assert.Equal("open: ", MergeTo(play, 15));
         }
     }
@@ -76,7 +60,7 @@ public class MetaTests
     {
         using (var play = new Play())
         {
-            Do(play, Play.Tutorial);
+            play.Ok(Play.Tutorial);
             var steps = play.Log.Split('\n').Where(l => l.Contains("FinishStep(")).Select(l => l.Substring(l.IndexOf("FinishStep(") + 11).Split(')')[0]).ToArray();
             Assert.Equal(new[] { "s1_Buy_1stDog", "s2_Buy_2ndDog", "s3_Fuse", "s4_DragDogToRace", "s5_WaitToGetMoney", "s6_RecallDog",
                 "s7_NewBox", "s8_BoxClick", "s9_Fuse", "s10_DragDogToRace", "Finish_One_Stage" }, steps);
@@ -84,11 +68,11 @@ public class MetaTests
             Assert.DoesNotContain("finger:", play.Show());
             Assert.False(GameHost.Find("UISystem/GameObjectButtonShop").activeInHierarchy);
 
-            Setup(play, eToturialStep.s12_OpenShop, "Doge1_5", "Doge1_5", "Doge1_5");
+            play.Setup(eToturialStep.s12_OpenShop, "Doge1_5", "Doge1_5", "Doge1_5");
             Merge(play, 0, 1);
-            Do(play, "wait 1");
+            play.Ok("wait 1");
             Assert.Contains("finger: near UISystem/GameObjectButtonShop\n", play.Show());
-            Do(play, "click UISystem/GameObjectButtonShop\nwait 1\nclick PopupShop/GameObjectButtonX\nwait 1");
+            play.Ok("click UISystem/GameObjectButtonShop\nwait 1\nclick PopupShop/GameObjectButtonX\nwait 1");
             Assert.Equal(eToturialStep.s13_RatePopup, Singleton<PlayerDataSystem>.Instance.CurrStep);
         }
     }
@@ -98,29 +82,29 @@ public class MetaTests
     {
         using (var play = new Play())
         {
-            Setup(play, eToturialStep.s14_OpenStage2, "Doge1_12", "Doge1_12", "Doge1_12");
+            play.Setup(eToturialStep.s14_OpenStage2, "Doge1_12", "Doge1_12", "Doge1_12");
             Assert.False(GameHost.Find("UISystem/GameObjectButtonSwitchStage").activeInHierarchy);
             Assert.Equal("open: TipsNewStage", Merge(play, 0, 1));
-            Do(play, "click TipsNewStage/GameObjectButtonYes\nwait 1");
+            play.Ok("click TipsNewStage/GameObjectButtonYes\nwait 1");
             var show = play.Show();
             Assert.Contains("finger: near UISystem/GameObjectButtonSwitchStage\n", show);
             long money = Play.Money;
-            Do(play, "click UISystem/GameObjectButtonSwitchStage\nwait 0.5");
+            play.Ok("click UISystem/GameObjectButtonSwitchStage\nwait 0.5");
             Assert.True(GameHost.Find("SwitchStageObject").activeInHierarchy);
-            Do(play, "wait 2");
+            play.Ok("wait 2");
             show = play.Show();
             Assert.Contains("stage 2\n", show);
             Assert.Contains("ValueSystem/TextMoney: 2,000\n", show);
             Assert.Contains("board: 0:- | 1:- | 2:- | 3:-\n", show);
-            Do(play, "click UISystem/GameObjectButtonBuy\nwait 1\nclick UISystem/GameObjectButtonSwitchStage\nwait 3");
+            play.Ok("click UISystem/GameObjectButtonBuy\nwait 1\nclick UISystem/GameObjectButtonSwitchStage\nwait 3");
             show = play.Show();
             Assert.Contains("stage 1\n", show);
             Assert.Contains("1:Doge1_13 |", show);
             Assert.True(Play.Money >= money);
             Assert.False(GameHost.Find("UISystem/GameObjectButtonSwitchStage/GameObjectOfflineFullTips").activeSelf);
-            Do(play, "away 241\nwait 1");
+            play.Ok("away 241\nwait 1");
             Assert.True(GameHost.Find("UISystem/GameObjectButtonSwitchStage/GameObjectOfflineFullTips").activeSelf);
-            Do(play, "click TipsOffline/GameObjectButtonCollect\nwait 1\nclick UISystem/GameObjectButtonSwitchStage\nwait 3");
+            play.Ok("click TipsOffline/GameObjectButtonCollect\nwait 1\nclick UISystem/GameObjectButtonSwitchStage\nwait 3");
             show = play.Show();
             Assert.Contains("stage 2\n", show);
             Assert.Contains("Doge2_1", show);
@@ -134,9 +118,9 @@ public class MetaTests
         {
             int before = UnityEngine.Analytics.Analytics.SentEvents.Count;
             Singleton<PlayerDataSystem>.Instance.SetExp(0);
-            Setup(play, eToturialStep.s13_RatePopup, "Doge1_6", "Doge1_6", "Doge1_6");
+            play.Setup(eToturialStep.s13_RatePopup, "Doge1_6", "Doge1_6", "Doge1_6");
             Merge(play, 0, 1);
-            Do(play, "click PopupRate/GameObjectButtonX\nwait 1\nclick UISystem/GameObjectButtonSpeedUp\nwait 1");
+            play.Ok("click PopupRate/GameObjectButtonX\nwait 1\nclick UISystem/GameObjectButtonSpeedUp\nwait 1");
             var sent = UnityEngine.Analytics.Analytics.SentEvents.Skip(before).ToList();
             Assert.Contains("MaxDoge_Stage1", sent);
             Assert.Contains("LevelUp_Stage1", sent);
@@ -151,7 +135,7 @@ public class MetaTests
     {
         using (var play = new Play(language: language))
         {
-            Do(play, "click UISystem/GameObjectButtonBuy\nwait 1\nclick UISystem/GameObjectButtonBuy\nwait 1\ndrag PlaceSystem/Slot0 PlaceSystem/Slot1\nwait 2");
+            play.Ok("click UISystem/GameObjectButtonBuy\nwait 1\nclick UISystem/GameObjectButtonBuy\nwait 1\ndrag PlaceSystem/Slot0 PlaceSystem/Slot1\nwait 2");
             return play.Show().Split('\n').First(l => l.Contains("TipsNewDoge/TextName")).Trim();
         }
     }

@@ -41,6 +41,9 @@ public sealed class Play : IDisposable
         return output.ToString();
     }
 
+    /// <summary>Typed commands that must all be taken: nothing refused, nothing unknown.</summary>
+    public void Ok(string commands) => Assert.Equal(string.Empty, Do(commands));
+
     public string Show() => Host.Exec("show");
 
     public string Log => log.ToString();
@@ -50,6 +53,23 @@ public sealed class Play : IDisposable
     {
         Host.Quit();
         Host = new GameHost(DataDir, language, editor, width, height);
+    }
+
+    /// <summary>
+    /// A later game saved through the game's own save API, then a restart: the tutorial step, the
+    /// best dog owned and the dogs in slots 0, 1, ...
+    /// </summary>
+    public void Setup(eToturialStep step, string best, params string[] board)
+    {
+        Host.Quit();
+        var data = Singleton<PlayerDataSystem>.Instance;
+        data.CurrStep = step;
+        data.SetMaxdDogeID(best);
+        for (int i = 0; i < board.Length; i++)
+        {
+            data.SetDogePlaceStateAndSave(i, new DogePlaceState { ID = board[i] });
+        }
+        Restart();
     }
 
     public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
