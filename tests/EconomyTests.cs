@@ -73,6 +73,8 @@ public class EconomyTests
         {
             Late(play, eToturialStep.s12_OpenShop, 6, 100000, 12, "Doge1_6");
             play.Do("click UISystem/GameObjectButtonShop\nwait 1");
+            // The dimmer has faded in behind the shop.
+            Assert.Equal(UISystem.ImageBlockAlpha, GameHost.Find("PopupShop/ImageBlock").GetComponent<UnityEngine.UI.Image>().color.a, 3);
             var rows = play.Show().Split('\n').Where(l => l.Contains("/TextCost:")).Select(l => l.Split(':')[1].Trim()).ToArray();
             Assert.Equal(new[] { "100", "300", "900", "2,700" }, rows.Take(4));
             Assert.Equal(13, rows.Length);
