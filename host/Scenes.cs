@@ -29,17 +29,12 @@ public static class Scenes
         {
             BuildStage(index);
         }
-        // As after a scene file is read: every object is in place before any Awake runs.
-        foreach (var root in roots)
-        {
-            if (root.name != "Rabbit") root.SetActive(true);
-        }
     }
 
+    /// <summary>A scene root; the engine holds Awake back until the whole scene is built.</summary>
     static GameObject Root(string name, params Type[] components)
     {
         var go = new GameObject(name, typeof(RectTransform));
-        go.SetActive(false);
         foreach (var type in components) go.AddComponent(type);
         roots.Add(go);
         return go;
@@ -225,6 +220,8 @@ public static class Scenes
     {
         var go = Root("Rabbit", typeof(Rabbit), typeof(BoxCollider2D));
         go.transform.position = new Vector3(4.6f, -2.7f, 0f);
+        // It waits, inactive, until the clone timer calls it.
+        go.SetActive(false);
         var rabbit = go.GetComponent<Rabbit>();
         rabbit.TransformRabbit = go.transform;
         Set(rabbit, "PrefabGetMoneyUI", Prefab("GetMoneyUI"));

@@ -27,11 +27,6 @@ public static class Wiring
         return go;
     }
 
-    public static T Add<T>(GameObject go) where T : Component
-    {
-        return go.AddComponent<T>();
-    }
-
     /// <summary>Sets a serialized (possibly private or inherited) field.</summary>
     public static void Set(object target, string field, object value)
     {
