@@ -66,7 +66,10 @@ public class GameHost
         {
             switch (words[0])
             {
-                case "wait": Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
+                case "wait":
+                    Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+                    if (Engine.QuitRequested) Quit();
+                    break;
                 case "click": return Click(words[1]);
                 case "drag": return Drag(words[1], words[2]);
                 case "key":

@@ -134,23 +134,30 @@ public class BoardTests
     [Fact]
     public void Rabbit()
     {
-        using (var play = Board(5, 0, "Doge1_3"))
+        // A full board: each 15-25 s clone cycle brings the rabbit (30 %) or nothing.
+        using (var play = Board(5, 0, "Doge1_3", "Doge1_1", "Doge1_1", "Doge1_1", "Doge1_1", "Doge1_1", "Doge1_1", "Doge1_1"))
         {
-            var rabbit = GameHost.Find("Rabbit").GetComponent<Rabbit>();
-            rabbit.ActiveRabbit();
-            play.Do("wait 1\nclick Rabbit");
+            var rabbit = GameHost.Find("Rabbit");
+            void Arrive()
+            {
+                for (int i = 0; i < 500 && !rabbit.activeSelf; i++) play.Do("wait 0.5");
+                Assert.True(rabbit.activeSelf);
+            }
+            Arrive();
+            play.Do("click Rabbit");
             Assert.InRange(Play.Money, 32, 128);   // 2^5 x 1..4
             long tap = Play.Money;
             play.Do("click Rabbit\nclick Rabbit\nclick Rabbit\nclick Rabbit");
             Assert.Equal(5 * tap, Play.Money);
             Assert.StartsWith("not on screen", play.Do("click Rabbit"));
-            rabbit.ActiveRabbit();
-            play.Do("wait 9.5");
-            Assert.Equal("", play.Do("click Rabbit"));
-            play.Do("wait 1");
-            Assert.StartsWith("not on screen", play.Do("click Rabbit"));
+            Arrive();
+            play.Do("wait 9");
+            Assert.True(rabbit.activeSelf);
+            play.Do("wait 1.5");
+            Assert.False(rabbit.activeSelf);
         }
     }
+
 
     [Fact]
     public void CheatButton()
