@@ -26,6 +26,6 @@ public class StageData
     /// Both times default to the moment of creation, so a new stage starts with no offline time and
     /// no active speed-up.
     /// </summary>
-    public DateTime LeaveStageTime = DateTime.Now;
-    public System.DateTime SpeedUpEndTime = DateTime.Now;
+    public DateTime LeaveStageTime = UnbiasedTime.Instance.Now();
+    public System.DateTime SpeedUpEndTime = UnbiasedTime.Instance.Now();
 }

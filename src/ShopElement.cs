@@ -58,7 +58,7 @@ public class ShopElement : MonoBehaviour
     /// After watching the discount ad the price is multiplied by 0.8. For example, 1000 becomes
     /// 800.
     /// </summary>
-    const float DISCOUNT = 0.8F;
+    public const float DISCOUNT = 0.8F;
 
     public string ID
     {
@@ -484,6 +484,7 @@ public class ShopElement : MonoBehaviour
         AnalyticsSystem.FinishUse20Per(ID);
         Singleton<PlayerDataSystem>.Instance.SetDogeBuyStatesIs10Per(ID, true);
         CostUpdate();
+        SingletonMono<UISystem>.Instance.CheckBuyDoge1();
         SetFreeOr10Per();
         ShopOpenTimes.Times = 0;
         StartCoroutine(SingletonMono<GameSystem>.Instance.DelayPlayAdsSound());

@@ -312,7 +312,12 @@ public class UISystem : SingletonMono<UISystem>
     {
         get
         {
-            long cost = (long)Singleton<PlayerDataSystem>.Instance.GetNewCost(this.Doge1ID);
+            float newCost = Singleton<PlayerDataSystem>.Instance.GetNewCost(this.Doge1ID);
+            if (Singleton<PlayerDataSystem>.Instance.GetDogeBuyStates(this.Doge1ID).Is10Per)
+            {
+                newCost *= ShopElement.DISCOUNT;
+            }
+            long cost = (long)newCost;
             if (cost >= UsefullMethod.MAX_MONEY)
             {
                 cost = UsefullMethod.MAX_MONEY;
@@ -339,7 +344,7 @@ public class UISystem : SingletonMono<UISystem>
     }
 
     /// <summary>
-    /// Buys the stage's level-1 dog at its current price, paid and recorded as the shop does it.
+    /// Buys the stage's level-1 dog at its shop row's price, paid and recorded as the shop does it.
     /// </summary>
     private void ClickBuy(GameObject gameObjectClick)
     {
@@ -381,6 +386,7 @@ public class UISystem : SingletonMono<UISystem>
 
         SingletonMono<ValueSystem>.Instance.Money -= cost;
         Singleton<PlayerDataSystem>.Instance.AddDogeBuyStatesTime(id);
+        Singleton<PlayerDataSystem>.Instance.SetDogeBuyStatesIs10Per(id, false);
 
         if (isTutorialBuyStep)
         {

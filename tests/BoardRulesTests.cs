@@ -40,6 +40,23 @@ public class BoardRulesTests
     }
 
     [Fact]
+    public void BuyButtonChargesTheShopRowsDiscountAndUsesItUp()
+    {
+        using (var play = new Play())
+        {
+            EconomyTests.Late(play, eToturialStep.Finish_All, 5, 1000, 1, "Doge1_5");
+            const string row = "PopupShop/ScrollRectShop/Content/0/";
+            play.Ok("click UISystem/GameObjectButtonShop\nwait 1\nclick " + row + "Button10Per\nwait 1\nclick PopupShop/GameObjectButtonX\nwait 1");
+            Assert.Contains("TextBuyCost: 80\n", play.Show());
+            play.Ok("click UISystem/GameObjectButtonBuy\nwait 1\nclick UISystem/GameObjectButtonShop\nwait 1");
+            var show = play.Show();
+            Assert.Equal(920, Play.Money);
+            Assert.Contains("TextBuyCost: 107\n", show);
+            Assert.Contains(row.Replace("/0/", "/ShopElement(Clone)/") + "TextCost: 107\n", show);
+        }
+    }
+
+    [Fact]
     public void MergeOntoOtherKindOrBoxSwapsOntoEmptyMovesAndTopLevelStays()
     {
         using (var play = BoardTests.Board(3, 0, "Doge1_2", "Doge1_3", "box:Doge1_1", "Doge1_16", "Doge1_16"))

@@ -88,6 +88,7 @@ public class MetaTests
             play.Ok("click TipsNewStage/GameObjectButtonYes\nwait 1");
             var show = play.Show();
             Assert.Contains("finger: near UISystem/GameObjectButtonSwitchStage\n", show);
+            play.Ok("wait 1900");
             long money = Play.Money;
             play.Ok("click UISystem/GameObjectButtonSwitchStage\nwait 0.5");
             Assert.True(GameHost.Find("SwitchStageObject").activeInHierarchy);
@@ -95,7 +96,7 @@ public class MetaTests
             show = play.Show();
             Assert.Contains("stage 2\n", show);
             Assert.Contains("ValueSystem/TextMoney: 2,000\n", show);
-            Assert.Contains("board: 0:- | 1:- | 2:- | 3:-\n", show);
+            Assert.Contains("open: \nboard: 0:- | 1:- | 2:- | 3:-\n", show);
             play.Ok("click UISystem/GameObjectButtonBuy\nwait 1\nclick UISystem/GameObjectButtonSwitchStage\nwait 3");
             show = play.Show();
             Assert.Contains("stage 1\n", show);
