@@ -8,15 +8,9 @@ public static class NativeShare
     /// </summary>
     public static string LastSharedPath { get; set; }
 
-    /// <summary>
-    /// How many shares were asked in this process.
-    /// </summary>
-    public static int ShareCount { get; private set; }
-
     public static void Share(string filePath, string subject, string message, bool isImage, string authority)
     {
         Debug.Log("[NativeShare stand-in] share " + (isImage ? "image " : "file ") + filePath + " (" + authority + ")");
         LastSharedPath = filePath;
-        ShareCount++;
     }
 }

@@ -16,7 +16,6 @@ namespace UnityEngine.Purchasing
 
     public enum PurchaseFailureReason
     {
-        ProductUnavailable,
         PaymentDeclined,
     }
 
@@ -37,14 +36,11 @@ namespace UnityEngine.Purchasing
         public ProductMetadata metadata { get; internal set; }
         public bool availableToPurchase { get { return true; } }
         public bool hasReceipt { get { return StoreStandIn.Owns(definition.id); } }
-        public string receipt { get { return hasReceipt ? "{\"Store\":\"StandIn\",\"ProductId\":\"" + definition.id + "\"}" : null; } }
     }
 
     public class ProductCollection
     {
         private readonly List<Product> Products = new List<Product>();
-
-        public Product[] all { get { return Products.ToArray(); } }
 
         internal void Add(Product product) { Products.Add(product); }
 

@@ -11,11 +11,8 @@ namespace UTNotifications
     public class ScheduledNotification
     {
         public DateTime TriggerDateTime { get; internal set; }
-        public string Title { get; internal set; }
         public string Text { get; internal set; }
         public int Id { get; internal set; }
-        public IDictionary<string, string> UserData { get; internal set; }
-        public string NotificationProfile { get; internal set; }
     }
 
     public class Manager
@@ -44,12 +41,9 @@ namespace UTNotifications
             get { return Schedule.AsReadOnly(); }
         }
 
-        public bool Initialized { get; private set; }
-
         public bool Initialize(bool willHandleReceivedNotifications, int startId = 0, bool incrementalId = false)
         {
             Debug.Log("[UTNotifications stand-in] initialize");
-            Initialized = true;
             return true;
         }
 
@@ -62,11 +56,8 @@ namespace UTNotifications
             var notification = new ScheduledNotification
             {
                 TriggerDateTime = triggerDateTime,
-                Title = title,
                 Text = text,
                 Id = id,
-                UserData = userData,
-                NotificationProfile = notificationProfile,
             };
             int index = Schedule.FindIndex(n => n.Id == id);
             if (index >= 0)

@@ -49,7 +49,6 @@ namespace UnityEngine
         sealed class Timer
         {
             public MonoBehaviour Owner;
-            public string Name;
             public double Due;
             public int Frame;
             public Action Action;
@@ -86,7 +85,6 @@ namespace UnityEngine
             s_ListsDirty = false;
             OnFrame = null;
             QuitRequested = false;
-            EventSystems.EventSystem.current = null;
             Generation++;
         }
 
@@ -330,7 +328,7 @@ namespace UnityEngine
         internal static void QueueDestroy(Object obj, float delay)
         {
             if ((object)obj == null || obj.m_Destroyed) return;
-            if (delay > 0f) AddTimer(null, null, delay, () => QueueDestroy(obj, 0f));
+            if (delay > 0f) AddTimer(null, delay, () => QueueDestroy(obj, 0f));
             else if (!s_DestroyQueue.Contains(obj)) s_DestroyQueue.Add(obj);
         }
 
@@ -467,9 +465,9 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddTimer(MonoBehaviour owner, string name, float delay, Action action)
+        internal static void AddTimer(MonoBehaviour owner, float delay, Action action)
         {
-            s_Timers.Add(new Timer { Owner = owner, Name = name, Due = s_Time + delay, Frame = s_FrameCount, Action = action });
+            s_Timers.Add(new Timer { Owner = owner, Due = s_Time + delay, Frame = s_FrameCount, Action = action });
         }
 
         static void RunTimers()

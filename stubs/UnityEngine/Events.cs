@@ -90,8 +90,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction<T0> call) => m_Calls.Add(call);
 
-        public void RemoveListener(UnityAction<T0> call) => m_Calls.Remove(call);
-
         public void Invoke(T0 arg0)
         {
             InvokePersistent(arg0, true);

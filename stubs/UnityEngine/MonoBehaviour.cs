@@ -14,23 +14,6 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.m_Owner == this) Coroutines.Stop(routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in m_Coroutines.ToArray())
-                if (c.m_Root == routine) Coroutines.Stop(c);
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine c in m_Coroutines.ToArray()) Coroutines.Stop(c);
-            m_Coroutines.Clear();
-        }
-
         /// <summary>Calls the named parameterless method after time seconds of game time.</summary>
         public void Invoke(string methodName, float time)
         {
@@ -40,7 +23,7 @@ namespace UnityEngine
                 Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + methodName + " couldn't be called.");
                 return;
             }
-            Engine.AddTimer(this, methodName, time, () => m.Invoke(this, null));
+            Engine.AddTimer(this, time, () => m.Invoke(this, null));
         }
 
         internal override void EngineAwake()

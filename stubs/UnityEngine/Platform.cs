@@ -10,16 +10,8 @@ namespace UnityEngine
     {
         public static float deltaTime => Engine.s_DeltaTime;
         public static float fixedDeltaTime => Engine.FrameSeconds;
-        public static float unscaledDeltaTime => Engine.s_FrameCount > 0 ? Engine.FrameSeconds : 0f;
-        public static float time => (float)Engine.s_Time;
         public static float realtimeSinceStartup => (float)Engine.s_Realtime;
         public static int frameCount => Engine.s_FrameCount;
-
-        public static float timeScale
-        {
-            get { return Engine.s_TimeScale; }
-            set { Engine.s_TimeScale = Math.Max(0f, value); }
-        }
     }
 
     public static class Application
@@ -96,13 +88,9 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.Error.WriteLine(message);
-        public static void Log(object message, Object context) => Console.Error.WriteLine(message);
         public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
-        public static void LogException(Exception exception, Object context) => LogException(exception);
     }
 
     public sealed class AndroidJavaException : Exception
@@ -120,12 +108,8 @@ namespace UnityEngine
 
         protected AndroidJavaObject() { throw new AndroidJavaException("No Java VM here"); }
 
-        public void Call(string methodName, params object[] args) { }
-        public T Call<T>(string methodName, params object[] args) => default;
         public void CallStatic(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) => default;
-        public T Get<T>(string fieldName) => default;
-        public T GetStatic<T>(string fieldName) => default;
         public void Dispose() { }
     }
 
@@ -136,21 +120,13 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16,
         WebGLPlayer = 17,
     }
 
     public enum NetworkReachability
     {
         NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
         ReachableViaLocalAreaNetwork = 2,
     }
 
@@ -166,14 +142,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
-        Space = 32,
-        Mouse0 = 323,
-        Mouse1 = 324,
     }
 }
 

@@ -67,12 +67,6 @@ namespace UnityEngine
             get { return m_Enabled; }
             set { m_Enabled = value; }
         }
-
-        public int sortingOrder
-        {
-            get { return m_SortingOrder; }
-            set { m_SortingOrder = value; }
-        }
     }
 
     public sealed class SpriteRenderer : Renderer
@@ -150,18 +144,6 @@ namespace UnityEngine
                 set { m_System.m_Duration = value; }
             }
 
-            public bool loop
-            {
-                get { return m_System.m_Loop; }
-                set { m_System.m_Loop = value; }
-            }
-
-            public bool playOnAwake
-            {
-                get { return m_System.m_PlayOnAwake; }
-                set { m_System.m_PlayOnAwake = value; }
-            }
-
             public MinMaxCurve startLifetime
             {
                 get { return m_System.m_StartLifetime; }
@@ -227,13 +209,8 @@ namespace UnityEngine
         [SerializeField] float m_InTangent;
         [SerializeField] float m_OutTangent;
 
-        public Keyframe(float time, float value) { m_Time = time; m_Value = value; m_InTangent = 0f; m_OutTangent = 0f; }
-        public Keyframe(float time, float value, float inTangent, float outTangent) { m_Time = time; m_Value = value; m_InTangent = inTangent; m_OutTangent = outTangent; }
-
         public float time { get { return m_Time; } set { m_Time = value; } }
         public float value { get { return m_Value; } set { m_Value = value; } }
-        public float inTangent { get { return m_InTangent; } set { m_InTangent = value; } }
-        public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
     }
 
     /// <summary>Evaluates linearly between keys, clamped at the ends; an empty curve evaluates to 0.</summary>
@@ -244,21 +221,7 @@ namespace UnityEngine
 
         public AnimationCurve() { m_Keys = new Keyframe[0]; }
 
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-        public Keyframe[] keys
-        {
-            get { return (Keyframe[])m_Keys.Clone(); }
-            set
-            {
-                m_Keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
-                Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
-            }
-        }
-
         public int length => m_Keys.Length;
-
-        public Keyframe this[int index] => m_Keys[index];
 
         public float Evaluate(float time)
         {

@@ -8,7 +8,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(int buildIndex) { m_BuildIndex = buildIndex; }
 
         public int buildIndex => m_BuildIndex;
-        public string name => "Scene" + m_BuildIndex;
         public bool isLoaded => m_BuildIndex == Engine.s_ActiveScene;
 
         public GameObject[] GetRootGameObjects() => isLoaded ? Engine.SceneRoots() : new GameObject[0];

@@ -12,7 +12,6 @@ namespace UnityEngine
         sealed class Store
         {
             public Dictionary<string, int> Int = new Dictionary<string, int>();
-            public Dictionary<string, float> Float = new Dictionary<string, float>();
             public Dictionary<string, string> String = new Dictionary<string, string>();
         }
 
@@ -47,22 +46,13 @@ namespace UnityEngine
             File.WriteAllText(s_Path, JsonConvert.SerializeObject(s_Store, Formatting.Indented));
         }
 
-        public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Data.Int.TryGetValue(key, out int v) ? v : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue) => Data.Float.TryGetValue(key, out float v) ? v : defaultValue;
-        public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Data.String.TryGetValue(key, out string v) ? v : defaultValue;
 
-        public static void SetInt(string key, int value) { Store d = Data; d.Float.Remove(key); d.String.Remove(key); d.Int[key] = value; Write(); }
-        public static void SetFloat(string key, float value) { Store d = Data; d.Int.Remove(key); d.String.Remove(key); d.Float[key] = value; Write(); }
-        public static void SetString(string key, string value) { Store d = Data; d.Int.Remove(key); d.Float.Remove(key); d.String[key] = value ?? ""; Write(); }
+        public static void SetInt(string key, int value) { Store d = Data; d.String.Remove(key); d.Int[key] = value; Write(); }
+        public static void SetString(string key, string value) { Store d = Data; d.Int.Remove(key); d.String[key] = value ?? ""; Write(); }
 
-        public static bool HasKey(string key) { Store d = Data; return d.Int.ContainsKey(key) || d.Float.ContainsKey(key) || d.String.ContainsKey(key); }
-
-        public static void DeleteKey(string key) { Store d = Data; d.Int.Remove(key); d.Float.Remove(key); d.String.Remove(key); Write(); }
-
-        public static void DeleteAll() { Data.Int.Clear(); s_Store.Float.Clear(); s_Store.String.Clear(); Write(); }
+        public static bool HasKey(string key) { Store d = Data; return d.Int.ContainsKey(key) || d.String.ContainsKey(key); }
 
         public static void Save() { Store d = Data; Write(); }
     }
@@ -76,7 +66,6 @@ namespace UnityEngine
         public TextAsset(string text) { m_Text = text ?? ""; }
 
         public string text => m_Text;
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(m_Text);
 
         public override string ToString() => m_Text;
     }

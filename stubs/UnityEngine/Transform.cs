@@ -33,12 +33,6 @@ namespace UnityEngine
             set { m_LocalScale = value; }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return m_LocalRotation.eulerAngles; }
-            set { m_LocalRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 position
         {
             get { return m_Parent == null ? m_LocalPosition : m_Parent.LocalToWorld().MultiplyPoint(m_LocalPosition); }
@@ -51,20 +45,12 @@ namespace UnityEngine
             set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         /// <summary>World scale as the product of the scales up the chain (rotation ignored, as Unity's approximation).</summary>
         public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
 
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
 
-        public Vector3 TransformPoint(Vector3 position) => LocalToWorld().MultiplyPoint(position);
         public Vector3 InverseTransformPoint(Vector3 position) => LocalToWorld().Inverse().MultiplyPoint(position);
 
         /// <summary>Rotates about a world axis through a world point: both position and rotation change.</summary>
@@ -144,8 +130,6 @@ namespace UnityEngine
         public Transform GetChild(int index) => m_Children[index];
 
         List<GameObject> SiblingRoots() => Engine.RootList(m_GameObject.m_Kind);
-
-        public int GetSiblingIndex() => m_Parent != null ? m_Parent.m_Children.IndexOf(this) : SiblingRoots().IndexOf(m_GameObject);
 
         public void SetSiblingIndex(int index)
         {
