@@ -24,7 +24,6 @@ namespace UnityEngine
         internal static double s_Time, s_Realtime;
         internal static int s_FrameCount;
         internal static long s_Tick;
-        internal static float s_TimeScale = 1f;
         internal static float s_DeltaTime;
         internal static int s_ActiveScene;
 
@@ -78,7 +77,6 @@ namespace UnityEngine
             s_Time = s_Realtime = 0;
             s_FrameCount = 0;
             s_DeltaTime = 0f;
-            s_TimeScale = 1f;
             s_BuildDepth = 0;
             s_PendingLoad = -1;
             s_ActiveScene = 0;
@@ -143,7 +141,7 @@ namespace UnityEngine
         public static void Frame()
         {
             s_FrameCount++;
-            s_DeltaTime = FrameSeconds * s_TimeScale;
+            s_DeltaTime = FrameSeconds;
             s_Time += s_DeltaTime;
             s_Realtime += FrameSeconds;
             Input.BeginFrame();

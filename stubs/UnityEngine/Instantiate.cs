@@ -10,15 +10,15 @@ namespace UnityEngine
 {
     public partial class Object
     {
-        public static Object Instantiate(Object original) => Clone(original, null, false, false, default, default);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, false, default, default);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, false, true, position, rotation);
+        public static Object Instantiate(Object original) => Clone(original, null, false, default, default);
+        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, default, default);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, true, position, rotation);
 
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
 
-        static Object Clone(Object original, Transform parent, bool worldSpace, bool hasPose, Vector3 position, Quaternion rotation)
+        static Object Clone(Object original, Transform parent, bool hasPose, Vector3 position, Quaternion rotation)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.m_GameObject;
@@ -43,8 +43,6 @@ namespace UnityEngine
             {
                 rt.m_Parent = parent;
                 parent.m_Children.Add(rt);
-                if (hasPose) { rt.position = position; rt.rotation = rotation; }
-                else if (worldSpace) { rt.position = source.m_Transform.position; rt.rotation = source.m_Transform.rotation; }
             }
             else
             {

@@ -60,7 +60,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         [SerializeField] bool m_Enabled = true;
-        [SerializeField] int m_SortingOrder;
 
         public bool enabled
         {
@@ -206,8 +205,6 @@ namespace UnityEngine
     {
         [SerializeField] float m_Time;
         [SerializeField] float m_Value;
-        [SerializeField] float m_InTangent;
-        [SerializeField] float m_OutTangent;
 
         public float time { get { return m_Time; } set { m_Time = value; } }
         public float value { get { return m_Value; } set { m_Value = value; } }
