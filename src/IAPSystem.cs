@@ -74,13 +74,6 @@ public class IAPSystem : SingletonMono<IAPSystem>, IStoreListener
     /// </summary>
     public void BuyProductID(string id, AfterBuyIAP afterBuyIAP)
     {
-        // One purchase at a time: a tap while the store is still answering is ignored.
-        if (this.BuyingProductID != null)
-        {
-            Debug.Log("IAPSystem BuyProductID " + id + " ignored, waiting for " + this.BuyingProductID);
-            return;
-        }
-
         Product product = this.GetProduct(id);
         if (product == null || !product.availableToPurchase)
         {

@@ -87,16 +87,7 @@ public class PlaceSystem : SingletonMono<PlaceSystem>
 
     public void SetLevel(Transform place, int level)
     {
-        if (place == null)
-        {
-            return;
-        }
-
-        var dogePlace = place.GetComponent<DogePlace>();
-        if (dogePlace != null)
-        {
-            dogePlace.SetLevel(level);
-        }
+        place.GetComponent<DogePlace>().SetLevel(level);
     }
 
     /// <summary>
@@ -130,11 +121,6 @@ public class PlaceSystem : SingletonMono<PlaceSystem>
 
     public void ShowShowBackTipsPlace(Transform place, bool show)
     {
-        if (place == null)
-        {
-            return;
-        }
-
         place.GetComponent<DogePlace>().ShowBackTips(show);
     }
 

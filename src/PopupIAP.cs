@@ -468,7 +468,7 @@ public class PopupIAP : GUIBase
         bool hasReceipt = SingletonMono<IAPSystem>.Instance.ProductHasReceipt(productId);
 
         //設定 2X 產品的價格
-        this.Text2XPrice.text = !hasReceipt ? SingletonMono<IAPSystem>.Instance.ProductPrice(productId) : string.Empty;
+        this.Text2XPrice.text = !hasReceipt ? SingletonMono<IAPSystem>.Instance.ProductPrice("double1") : string.Empty;
         //設定有無勾勾圖示
         this.Image2XCheck.color = !hasReceipt ? Color.clear : Color.white;
         //設定可否按自己
@@ -573,7 +573,7 @@ public class PopupIAP : GUIBase
         bool hasReceipt = SingletonMono<IAPSystem>.Instance.ProductHasReceipt(productId);
 
         //設定 4X 產品的價格
-        this.Text4XPrice.text = !hasReceipt ? SingletonMono<IAPSystem>.Instance.ProductPrice(productId) : string.Empty;
+        this.Text4XPrice.text = !hasReceipt ? SingletonMono<IAPSystem>.Instance.ProductPrice("double2") : string.Empty;
         //設定有無勾勾圖示
         this.Image4XCheck.color = !hasReceipt ? Color.clear : Color.white;
         //設定可否按自己
@@ -675,7 +675,7 @@ public class PopupIAP : GUIBase
         bool hasReceipt = SingletonMono<IAPSystem>.Instance.ProductHasReceipt(productId);
 
         //設定 8X 產品的價格
-        this.Text8XPrice.text = !hasReceipt ? SingletonMono<IAPSystem>.Instance.ProductPrice(productId) : string.Empty;
+        this.Text8XPrice.text = !hasReceipt ? SingletonMono<IAPSystem>.Instance.ProductPrice("double3") : string.Empty;
         //設定有無勾勾圖示
         this.Image8XCheck.color = !hasReceipt ? Color.clear : Color.white;
         //設定可否按自己

@@ -99,7 +99,7 @@ public class ResourceStation
     public static T LoadAsset<T>(eSourceDirectory dir, string name) where T : Object
     {
         Object asset;
-        if (_Assets.TryGetValue(Key(dir, name), out asset) && asset is T)
+        if (_Assets.TryGetValue(Key(dir, name), out asset))
             return (T)asset;
         T loaded = Resources.Load<T>(GetRelativePath(dir, name));
         if (loaded != null)

@@ -33,8 +33,6 @@ public class TipsOffline : GUIBase
 
     //這次的離線收益
     private long Money;
-    //已領取 (或雙倍已入帳)，不再接受第二次
-    private bool IsCollecting;
 
     private void Start()
     {
@@ -55,13 +53,12 @@ public class TipsOffline : GUIBase
         this.ImageBlock.color = Color.clear;
         this.ImageBlock.DOFade(UISystem.ImageBlockAlpha, 0.25f);
 
-        this.Money = money < 0 ? 0 : money;
+        this.Money = money;
         this.TextMoney.text = UsefullMethod.MoneyString4Digit(this.Money);
         this.TextTime.text = UsefullMethod.TimeString(minutes * 60);
 
         SingletonMono<MusicSystem>.Instance.PlaySound(SoundName.Offline);
 
-        this.IsCollecting = false;
         this.IsOpen = true;
     }
 
@@ -75,12 +72,6 @@ public class TipsOffline : GUIBase
 
     private void ClickCollect(GameObject gameObjectClick)
     {
-        if (this.IsCollecting)
-        {
-            return;
-        }
-        this.IsCollecting = true;
-
         SingletonMono<MusicSystem>.Instance.PlaySound(SoundName.ButtonYes);
         SingletonMono<ValueSystem>.Instance.Money += this.Money;
         this.Hide();
@@ -88,11 +79,6 @@ public class TipsOffline : GUIBase
 
     private void ClickDouble(GameObject gameObjectClick)
     {
-        if (this.IsCollecting)
-        {
-            return;
-        }
-
         SingletonMono<MusicSystem>.Instance.PlaySound(SoundName.ButtonYes);
 
         // In the editor the reward is granted at once without showing an ad.
@@ -132,13 +118,6 @@ public class TipsOffline : GUIBase
 
     private void DoDouble()
     {
-        // Only the first reward counts; the tip is closed right after it.
-        if (this.IsCollecting)
-        {
-            return;
-        }
-        this.IsCollecting = true;
-
         ShopOpenTimes.Times = 0;
         this.StartCoroutine(this.RunDelayDoDouble());
     }
@@ -149,7 +128,7 @@ public class TipsOffline : GUIBase
         yield return new WaitForSeconds(0.1f);
         AnalyticsSystem.FinishUseOfflineDouble();
 
-        long doubleMoney = this.Money >= UsefullMethod.MAX_MONEY / 2 ? UsefullMethod.MAX_MONEY : this.Money * 2;
+        long doubleMoney = this.Money * 2;
         SingletonMono<ValueSystem>.Instance.Money += doubleMoney;
         this.StartCoroutine(SingletonMono<GameSystem>.Instance.DelayPlayAdsSound());
         this.Hide();
@@ -157,11 +136,6 @@ public class TipsOffline : GUIBase
 
     private void ClickIAP(GameObject gameObjectClick)
     {
-        if (this.IsCollecting)
-        {
-            return;
-        }
-
         SingletonMono<MusicSystem>.Instance.PlaySound(SoundName.ButtonYes);
         // Opened on the tips layer above this tip; closing it keeps this tip's idle state.
         UIStation.Canvas<PopupIAP>().Show(true);

@@ -71,8 +71,6 @@ public class UISystem : SingletonMono<UISystem>
     private bool IsTutorialBuy;
     //賣狗區是否顯示中
     private bool IsShowRemoveDoge;
-    //切換關卡中，不再接受按鈕
-    private bool IsSwitching;
 
     public Vector3 FingerOnButtonBuyPos { get { return TransformFingerOnButtonBuy.position; } }
     public Vector3 FingerOnButtonShopPos { get { return TransformFingerOnButtonShop.position; } }
@@ -348,7 +346,7 @@ public class UISystem : SingletonMono<UISystem>
     /// </summary>
     private void ClickBuy(GameObject gameObjectClick)
     {
-        if (this.IsSwitching || this.HavePopupOrTipsShow())
+        if (this.HavePopupOrTipsShow())
         {
             return;
         }
@@ -420,7 +418,7 @@ public class UISystem : SingletonMono<UISystem>
 
     private void ClickShop(GameObject gameObjectClick)
     {
-        if (this.IsSwitching || this.HavePopupOrTipsShow())
+        if (this.HavePopupOrTipsShow())
         {
             return;
         }
@@ -432,7 +430,7 @@ public class UISystem : SingletonMono<UISystem>
 
     private void ClickAlbum(GameObject gameObjectClick)
     {
-        if (this.IsSwitching || this.HavePopupOrTipsShow())
+        if (this.HavePopupOrTipsShow())
         {
             return;
         }
@@ -443,7 +441,7 @@ public class UISystem : SingletonMono<UISystem>
 
     private void ClickOption(GameObject gameObjectClick)
     {
-        if (this.IsSwitching || this.HavePopupOrTipsShow())
+        if (this.HavePopupOrTipsShow())
         {
             return;
         }
@@ -454,7 +452,7 @@ public class UISystem : SingletonMono<UISystem>
 
     private void ClickIAP(GameObject gameObjectClick)
     {
-        if (this.IsSwitching || this.HavePopupOrTipsShow())
+        if (this.HavePopupOrTipsShow())
         {
             return;
         }
@@ -468,7 +466,7 @@ public class UISystem : SingletonMono<UISystem>
     /// </summary>
     private void ClickSpeedUp(GameObject gameObjectClick)
     {
-        if (this.IsSwitching || this.HavePopupOrTipsShow())
+        if (this.HavePopupOrTipsShow())
         {
             return;
         }
@@ -515,21 +513,19 @@ public class UISystem : SingletonMono<UISystem>
     /// </summary>
     private void ClickSwitchStage(GameObject gameObjectClick)
     {
-        if (this.IsSwitching || this.HavePopupOrTipsShow())
+        if (this.HavePopupOrTipsShow())
         {
             return;
         }
 
-        this.IsSwitching = true;
         SingletonMono<MusicSystem>.Instance.PlaySound(SoundName.ButtonYes);
 
         GameSystem.Tutorial.FinishStep(eToturialStep.s14_OpenStage2);
-        SingletonMono<GameSystem>.Instance.ClosePauseSave();
 
         int otherStage = this.NowStage == 1 ? 2 : 1;
         SingletonMono<SwitchStageObject>.Instance.ShowObject(() =>
         {
-            // Saved again so the second of the curtain is not lost, then the other stage loads.
+            // Saved here so the second of the curtain is not lost, then the other stage loads.
             SingletonMono<GameSystem>.Instance.ClosePauseSave();
             PlayerPrefsSystem.GoToStage = otherStage;
             SceneManager.LoadScene(otherStage);
