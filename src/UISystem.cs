@@ -521,12 +521,11 @@ public class UISystem : SingletonMono<UISystem>
         SingletonMono<MusicSystem>.Instance.PlaySound(SoundName.ButtonYes);
 
         GameSystem.Tutorial.FinishStep(eToturialStep.s14_OpenStage2);
+        SingletonMono<GameSystem>.Instance.ClosePauseSave();
 
         int otherStage = this.NowStage == 1 ? 2 : 1;
         SingletonMono<SwitchStageObject>.Instance.ShowObject(() =>
         {
-            // Saved here so the second of the curtain is not lost, then the other stage loads.
-            SingletonMono<GameSystem>.Instance.ClosePauseSave();
             PlayerPrefsSystem.GoToStage = otherStage;
             SceneManager.LoadScene(otherStage);
         });
