@@ -50,7 +50,6 @@ public class GameHost
         typeof(ResourceStation).GetField("_Instance", flags).SetValue(null, null);
         ((System.Collections.IDictionary)typeof(TableStation).GetField("collection", flags).GetValue(null)).Clear();
         // What the outside services remember lives in this process only.
-        UnbiasedTime.Offset = TimeSpan.Zero;
         UnityEngine.Purchasing.StoreStandIn.ClearReceipts();
         UTNotifications.Manager.Instance.CancelAllNotifications();
         NativeShare.LastSharedPath = null;
@@ -89,6 +88,7 @@ public class GameHost
                     Frame();
                     break;
                 case "show": return Show();
+                case "look": return Look(string.Join(" ", words.Skip(1)));
                 case "quit": Quit(); break;
                 default: return "unknown command: " + words[0] + "\n";
             }
@@ -129,6 +129,7 @@ public class GameHost
         if (Ended) return;
         Ended = true;
         Engine.Broadcast("OnApplicationQuit");
+        UnbiasedTime.Keep();
     }
 
     #region Finding objects
@@ -216,8 +217,20 @@ public class GameHost
         go = Find(path);
         if (go == null) return "no such object: " + path + "\n";
         if (!OnScreen(go)) return "not on screen: " + path + "\n";
-        if (!Handles(go)) return "nothing to press at: " + path + "\n";
+        var collider = go.GetComponent<Collider2D>();
+        if (!Handles(go) || (collider != null && !collider.enabled)) return "nothing to press at: " + path + "\n";
+        if (Covered(go)) return "covered by the open popup: " + path + "\n";
         return null;
+    }
+
+    /// <summary>While a popup or tip is open, its dimmer covers everything outside the open ones.</summary>
+    static bool Covered(GameObject go)
+    {
+        var ui = UnityEngine.Object.FindObjectOfType<UISystem>();
+        if (ui == null || !ui.HavePopupOrTipsShow()) return false;
+        var root = go.transform;
+        while (root.parent != null) root = root.parent;
+        return !OpenPanels().Contains(root.name);
     }
 
     string Click(string path)
@@ -333,6 +346,49 @@ public class GameHost
         return sb.ToString();
     }
 
+    /// <summary>The object and its active descendants, one a line: where they are and what they show.</summary>
+    string Look(string path)
+    {
+        var go = Find(path);
+        if (go == null) return "no such object: " + path + "\n";
+        var sb = new StringBuilder();
+        Describe(go.transform, sb);
+        return sb.ToString();
+    }
+
+    static void Describe(Transform t, StringBuilder sb)
+    {
+        if (!t.gameObject.activeInHierarchy) return;
+        var at = ScreenOf(t);
+        var parts = new List<string> { PathOf(t) + ": " + (OnScreen(t.gameObject) ? "on screen at (" + Mathf.RoundToInt(at.x) + ", " + Mathf.RoundToInt(at.y) + ")" : "off screen") };
+        foreach (var c in t.gameObject.GetComponents<Component>())
+        {
+            if (c is Image image) parts.Add("image " + NameOf(image.sprite) + " material " + NameOf(image.material) + " " + image.color);
+            if (c is SpriteRenderer sprite) parts.Add("sprite " + NameOf(sprite.sprite) + " " + sprite.color);
+            if (c is Text text) parts.Add("text \"" + text.text.Replace("\n", " ") + "\"");
+            if (c is Camera camera) parts.Add("camera size " + camera.orthographicSize.ToString(CultureInfo.InvariantCulture));
+            if (c is DragonBones.UnityArmatureComponent armature)
+            {
+                parts.Add("armature " + t.name + " animation " + (armature.animation.lastAnimationName ?? "none") + (armature.animation.isPlaying ? " playing" : " stopped"));
+            }
+        }
+        sb.AppendLine(string.Join(" | ", parts));
+        for (int i = 0; i < t.childCount; i++) Describe(t.GetChild(i), sb);
+    }
+
+    /// <summary>A world object's place through the camera; a canvas's, from the screen's centre in canvas units.</summary>
+    static Vector2 ScreenOf(Transform t)
+    {
+        var canvas = t;
+        while (canvas != null && canvas.gameObject.GetComponent<CanvasScaler>() == null) canvas = canvas.parent;
+        if (canvas == null) return Camera.main.WorldToScreenPoint(t.position);
+        var at = Vector2.zero;
+        for (var p = t; p != canvas; p = p.parent) at += ((RectTransform)p).anchoredPosition;
+        return new Vector2(Screen.width / 2f, Screen.height / 2f) + at * (Screen.height / canvas.gameObject.GetComponent<CanvasScaler>().referenceResolution.y);
+    }
+
+    static string NameOf(UnityEngine.Object o) => o == null ? "none" : o.name;
+
     static IEnumerable<string> OpenPanels()
     {
         foreach (var root in Roots())
@@ -354,7 +410,7 @@ public class GameHost
         return string.Join("/", parts);
     }
 
-    /// <summary>The object that the tutorial finger points at: the closest button or dog.</summary>
+    /// <summary>The object that the tutorial finger points at: the drop zone under it, else the closest button or dog.</summary>
     static string Nearest(Vector3 point)
     {
         string best = "nothing";
@@ -365,8 +421,8 @@ public class GameHost
             foreach (var c in root.GetComponentsInChildren<Component>())
             {
                 if (!(c is EventTriggerListener || c is Doge || c is FootPrintGroup) || !OnScreen(c.gameObject)) continue;
-                var at = c is Doge ? c.transform.parent.position : c.transform.position;
-                float d = Vector2.Distance(at, point);
+                var at = c is Doge ? ((Doge)c).FINGER_NORMAL_POS : c.transform.position;
+                float d = c is FootPrintGroup && ((FootPrintGroup)c).Collider2DThis.OverlapPoint(point) ? 0f : Vector2.Distance(at, point);
                 if (d < bestDistance)
                 {
                     bestDistance = d;

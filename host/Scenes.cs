@@ -42,7 +42,7 @@ public static class Scenes
 
     static Vector3 SlotPosition(int i)
     {
-        return new Vector3((i % 3 - 1) * 2.8f, 2.6f - (i / 3) * 2f, 0f);
+        return new Vector3((i % 3 - 1) * 2.8f - 0.6f, 2.6f - (i / 3) * 2f, 0f);
     }
 
     #region Boot scene
@@ -92,11 +92,12 @@ public static class Scenes
         var canvas = Root("Canvas", typeof(Canvas), typeof(CanvasScaler));
         Root("UpdateSystem", typeof(UpdateSystem));
 
-        var value = Root("ValueSystem", typeof(ValueSystem)).GetComponent<ValueSystem>();
+        // The money texts stand on a canvas of their own, placed in canvas units.
+        var value = Root("ValueSystem", typeof(ValueSystem), typeof(Canvas), typeof(CanvasScaler)).GetComponent<ValueSystem>();
         Fill(value);
         ((RectTransform)value.transform.Find("TextMoney")).anchoredPosition = new Vector2(0f, 860f);
 
-        var speedUp = BuildHud();
+        var speedUp = BuildHud(canvas);
         var game = Root("GameSystem", typeof(TutorialSystem), typeof(GameSystem));
         var gameSystem = game.GetComponent<GameSystem>();
         Set(gameSystem, "SpritesButtonSpeedUP", new[] { Blank<Sprite>("SpeedUp"), Blank<Sprite>("SpeedUpOn") });
@@ -117,20 +118,23 @@ public static class Scenes
         finishCollider.isTrigger = true;
 
         var rabbit = BuildRabbit();
+        Set(rabbit, "RectTransformGetMoneyGroup", canvas.transform);
         var clone = Root("CloneSystem", typeof(CloneSystem)).GetComponent<CloneSystem>();
         Set(clone, "PrefabDoge", Prefab("Doge"));
         Set(clone, "Rabbit", rabbit);
 
         var dpi = Root("DpiSystem", typeof(DpiSystem)).GetComponent<DpiSystem>();
         Set(dpi, "CameraMain", camera);
-        Set(dpi, "CanvasScalersAll", new[] { canvas.GetComponent<CanvasScaler>() });
+        Set(dpi, "CanvasScalersAll", new[] { canvas.GetComponent<CanvasScaler>(), value.GetComponent<CanvasScaler>() });
         Set(dpi, "RectTransformTextMoney", value.transform.Find("TextMoney"));
 
         Fill(Root("AdsSystem", typeof(AdsSystem)).GetComponent<AdsSystem>());
         Root("NotificationSystem", typeof(NotificationSystem));
         Root("IAPSystem", typeof(IAPSystem));
         Fill(Root("SwitchStageObject", typeof(SwitchStageObject)).GetComponent<SwitchStageObject>());
-        Fill(Root("Cheater", typeof(Cheater)).GetComponent<Cheater>());
+        var cheater = Root("Cheater", typeof(Cheater));
+        cheater.transform.position = new Vector3(-4.4f, 7f, 0f);
+        Fill(cheater.GetComponent<Cheater>());
 
         BuildPopups(canvas);
         foreach (var label in Labels)
@@ -184,10 +188,11 @@ public static class Scenes
     static void BuildFootPrints(GameObject canvas)
     {
         var group = Root("FootPrintGroup", typeof(FootPrintGroup), typeof(BoxCollider2D)).GetComponent<FootPrintGroup>();
-        // The race drop zone: a dog let go over it starts to run.
-        group.transform.position = new Vector3(0f, 5.6f, 0f);
+        // The race drop zone over the right straight, beside the board at the slots' height: a dog
+        // let go over it starts to run.
+        group.transform.position = new Vector3(4.4f, -2.2f, 0f);
         var zone = group.GetComponent<BoxCollider2D>();
-        zone.size = new Vector2(7f, 1.8f);
+        zone.size = new Vector2(2.6f, 10.8f);
         group.Collider2DThis = zone;
         var feet = new SpriteRenderer[FootPrintCount];
         var hollow = Blank<Sprite>("FootHollow");
@@ -204,12 +209,13 @@ public static class Scenes
         var pose = Make("TransformNowOnRacePose", group.transform);
         pose.transform.position = new Vector3(0f, 6.4f, 0f);
         Set(group, "TransformNowOnRacePose", pose.transform);
-        var counter = Make("GameObjectTextNowPlace", group.transform);
+        // The counter and the bonus mark are canvas texts placed over the track.
+        var counter = Make("GameObjectTextNowPlace", canvas.transform);
         Set(group, "GameObjectTextNowPlace", counter);
         var text = Make("TextNowPlace", counter.transform, typeof(Text));
         Set(group, "TextNowPlace", text.GetComponent<Text>());
         Set(group, "RectTransformTextNowPlace", text.transform);
-        var bonus = Make("GameObjectAdd10Per", group.transform);
+        var bonus = Make("GameObjectAdd10Per", canvas.transform);
         Set(group, "GameObjectAdd10Per", bonus);
         Set(group, "RectTransformAdd10Per", bonus.transform);
         Make("TextAdd10Per", bonus.transform, typeof(Text)).GetComponent<Text>().text = "x1.1";
@@ -233,7 +239,7 @@ public static class Scenes
     }
 
     /// <summary>The heads-up display: its buttons, the sell area and where the tutorial finger points.</summary>
-    static GameObject BuildHud()
+    static GameObject BuildHud(GameObject canvas)
     {
         var ui = Root("UISystem", typeof(UISystem)).GetComponent<UISystem>();
         GameObject Button(string field, float x, float y, params Type[] components)
@@ -262,6 +268,7 @@ public static class Scenes
         var sellCollider = sell.GetComponent<BoxCollider2D>();
         sellCollider.size = new Vector2(3f, 1.2f);
         Set(ui, "BoxCollider2DRemoveDoge", sellCollider);
+        Set(ui, "RectTransformGetMoneyUIGroup", canvas.transform);
         Fill(ui);
         return speedUp;
     }
@@ -304,7 +311,7 @@ public static class Scenes
         Fill(album);
 
         var share = Popup(typeof(PopupShare));
-        Set(share, "SpritesPhoto", new Sprite[Enum.GetValues(typeof(ShareBackground)).Length]);
+        Set(share, "SpritesPhoto", Array.ConvertAll((ShareBackground[])Enum.GetValues(typeof(ShareBackground)), b => Blank<Sprite>(b.ToString())));
         Set(share, "CanvasMain", canvas.GetComponent<Canvas>());
         Fill(share);
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -74,7 +75,17 @@ public static class Wiring
     public static void Fill(Component c, Transform parent = null, params string[] skip)
     {
         parent = parent ?? c.transform;
-        foreach (var f in SerializedFields(c.GetType()))
+        // Fields named after one object with their type in front (GameObjectButtonYes,
+        // RectTransformButtonYes; TextMoney, RectTransformTextMoney) point at that one object, as in
+        // the scene; GameObjects come first.
+        var shared = new Dictionary<string, GameObject>();
+        var fields = SerializedFields(c.GetType()).OrderBy(f => f.FieldType != typeof(GameObject)).ToList();
+        foreach (var f in fields)
+        {
+            var o = f.GetValue(c) as UnityEngine.Object;
+            if (o != null && Key(f) != null) Share(shared, f, o);
+        }
+        foreach (var f in fields)
         {
             if (Array.IndexOf(skip, f.Name) >= 0) continue;
             var type = f.FieldType;
@@ -104,11 +115,30 @@ public static class Wiring
             {
                 f.SetValue(c, Self(c, type));
             }
+            else if (Key(f) != null && (shared.TryGetValue(Key(f), out var one) || shared.TryGetValue(f.Name, out one)))
+            {
+                f.SetValue(c, Self(one.transform, type));
+            }
             else
             {
-                f.SetValue(c, Blank(type, f.Name, parent));
+                var blank = Blank(type, f.Name, parent);
+                f.SetValue(c, blank);
+                if (Key(f) != null) Share(shared, f, (UnityEngine.Object)blank);
             }
         }
+    }
+
+    static void Share(Dictionary<string, GameObject> shared, FieldInfo f, UnityEngine.Object o)
+    {
+        shared[Key(f)] = shared[f.Name] = o as GameObject ?? ((Component)o).gameObject;
+    }
+
+    /// <summary>The object's name in a field named after its type and the object, else null.</summary>
+    static string Key(FieldInfo f)
+    {
+        var type = f.FieldType.Name;
+        return f.Name.StartsWith(type) && f.Name.Length > type.Length
+            && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) ? f.Name.Substring(type.Length) : null;
     }
 
     static bool IsEmpty(object value)

@@ -64,7 +64,7 @@ public class BoardTests
             play.Do("drag PlaceSystem/Slot0 FootPrintGroup\nwait 0.5");
             var show = play.Show();
             Assert.Contains("board: 0:Doge1_2 racing | 1:Doge1_3", show);
-            Assert.Contains("FootPrintGroup/GameObjectTextNowPlace/TextNowPlace: 1/1", show);
+            Assert.Contains("Canvas/GameObjectTextNowPlace/TextNowPlace: 1/1", show);
             Assert.Contains("ValueSystem/TextMoneyPerSec: 5/s", show);   // 38 / 7.5
             play.Do("wait 20");
             long gain = Play.Money - 2000;
@@ -179,8 +179,16 @@ public class BoardTests
         {
             play.Do("wait 7");
             Assert.DoesNotContain("finger:", play.Show());
-            play.Do("wait 2");
-            Assert.Contains("finger: near PlaceSystem/Slot1 (Doge1_3)", play.Show());
+            // The finger shows on the best dog, then slides onto the track's drop zone.
+            string first = null, line = "";
+            for (int i = 0; i < 150 && line != "finger: near FootPrintGroup"; i++)
+            {
+                play.Do("wait 0.02");
+                line = EconomyTests.Line(play.Show(), "finger:");
+                first = first ?? (line == "" ? null : line);
+            }
+            Assert.Equal("finger: near PlaceSystem/Slot1 (Doge1_3)", first);
+            Assert.Equal("finger: near FootPrintGroup", line);
             play.Do("drag PlaceSystem/Slot0 FootPrintGroup\ndrag PlaceSystem/Slot2 FootPrintGroup\nwait 10");
             Assert.DoesNotContain("finger:", play.Show());
             Assert.True(PlayerPrefsSystem.HadDragTutorial);

@@ -24,6 +24,8 @@ namespace DragonBones
 
         public bool isPlaying { get; private set; }
 
+        public string lastAnimationName => LastAnimationName;
+
         public List<string> animationNames
         {
             get { return Armature.AnimationNames; }

@@ -51,10 +51,10 @@ namespace UnityEngine
             m_PlayedAt = Engine.s_Time;
         }
 
-        public void Stop() { m_Playing = false; }
-
-        public void PlayOneShot(AudioClip clip) { }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        /// <summary>Nothing is heard: the log shows each sound effect.</summary>
+        public void PlayOneShot(AudioClip clip)
+        {
+            Debug.Log("[AudioSource stand-in] sound " + (clip == null ? "none" : clip.name) + (m_Mute ? " (muted)" : ""));
+        }
     }
 }

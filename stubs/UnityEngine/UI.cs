@@ -200,10 +200,15 @@ namespace UnityEngine.UI
     {
         [SerializeField] Vector2 m_ReferenceResolution = new Vector2(800f, 600f);
 
+        /// <summary>The canvas takes the screen's shape at the reference height.</summary>
         public Vector2 referenceResolution
         {
             get { return m_ReferenceResolution; }
-            set { m_ReferenceResolution = value; }
+            set
+            {
+                m_ReferenceResolution = value;
+                ((RectTransform)transform).sizeDelta = new Vector2(value.y * Screen.width / Screen.height, value.y);
+            }
         }
     }
 }
