@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -21,7 +20,6 @@ public class GameHost
     public GameHost(string dataDir, string language = null, bool editor = false, int width = 1080, int height = 1920)
     {
         Engine.Reset();
-        ResetStatics();
         Directory.CreateDirectory(dataDir);
         Application.persistentDataPath = Path.GetFullPath(dataDir);
         Application.isEditor = editor;
@@ -33,26 +31,6 @@ public class GameHost
         Scenes.RegisterArt();
         Engine.LoadSceneNow(0);
         Engine.Run(1f);
-    }
-
-    /// <summary>
-    /// A new process starts with the game's static state empty; a second start in the same process
-    /// (the tests) empties it the same way.
-    /// </summary>
-    static void ResetStatics()
-    {
-        Singleton<PlayerDataSystem>.Instance = null;
-        PlayerPrefsSystem.IsLoaded = false;
-        Doge.IsDragging = false;
-        ShopOpenTimes.Times = 0;
-        const BindingFlags flags = BindingFlags.Static | BindingFlags.NonPublic;
-        typeof(Doge).GetField("downCount", flags).SetValue(null, 0);
-        typeof(ResourceStation).GetField("_Instance", flags).SetValue(null, null);
-        ((System.Collections.IDictionary)typeof(TableStation).GetField("collection", flags).GetValue(null)).Clear();
-        // What the outside services remember lives in this process only.
-        UnityEngine.Purchasing.StoreStandIn.ClearReceipts();
-        UTNotifications.Manager.Instance.CancelAllNotifications();
-        NativeShare.LastSharedPath = null;
     }
 
     public string Exec(string line)

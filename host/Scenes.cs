@@ -137,32 +137,7 @@ public static class Scenes
         Fill(cheater.GetComponent<Cheater>());
 
         BuildPopups(canvas);
-        foreach (var label in Labels)
-        {
-            var slash = label.Key.IndexOf('/');
-            var root = roots.Find(r => r.name == (slash < 0 ? label.Key : label.Key.Substring(0, slash))).transform;
-            var parent = slash < 0 ? root : root.Find(label.Key.Substring(slash + 1));
-            var text = Make("Label", parent, typeof(Text), typeof(TextLocalization));
-            Set(text.GetComponent<TextLocalization>(), "ID", label.Value);
-        }
     }
-
-    /// <summary>The fixed words of the popups, in the device's language.</summary>
-    static readonly Dictionary<string, string> Labels = new Dictionary<string, string>
-    {
-        { "PopupShop", "Title_Shop" }, { "PopupAlbum", "Title_Album" }, { "PopupOption", "Title_Option" },
-        { "PopupIAP", "Title_IAP" }, { "TipsLevelUp", "Title_LevelUp" }, { "TipsNewDoge", "Title_NewDoge" },
-        { "TipsNewStage", "Title_NewStage" }, { "TipsOffline", "Title_Offline" }, { "PopupNoSpace", "Info_NoSpace" },
-        { "PopupQuit", "Info_Quit" }, { "PopupRate", "Info_Rate" }, { "TipsAdsUpgrade", "Info_AdsUpgrade" },
-        { "PopupSpeedUp", "Info_SpeedUp" }, { "PopupQuit/GameObjectButtonYes", "Button_Yes" },
-        { "PopupQuit/GameObjectButtonX", "Button_No" }, { "PopupRate/GameObjectButtonYes", "Button_Yes" },
-        { "PopupRate/GameObjectButtonX", "Button_No" }, { "TipsLevelUp/GameObjectButtonYes", "Button_OK" },
-        { "TipsNewDoge/GameObjectButtonYes", "Button_OK" }, { "TipsNewStage/GameObjectButtonYes", "Button_OK" },
-        { "PopupOption/GameObjectImageMusic", "Label_Music" }, { "PopupOption/GameObjectImageSound", "Label_Sound" },
-        { "PopupOption/GameObjectButtonRate", "Button_Rate" }, { "TipsOffline/GameObjectButtonCollect", "Button_Collect" },
-        { "TipsOffline/GameObjectButtonDouble", "Button_Double" }, { "PopupShare/GameObjectButtonShare", "Button_Share" },
-        { "PopupShop/ShopElement/ButtonFree", "Button_Free" },
-    };
 
     static void BuildPlaces()
     {

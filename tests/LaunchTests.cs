@@ -13,6 +13,7 @@ public class LaunchTests
         Console.SetIn(new StringReader(commands));
         Console.SetOut(output);
         Console.SetError(new StringWriter());
+        Play.ResetStatics();
         try
         {
             Assert.Equal(0, Program.Main(new[] { "--data", dataDir }));

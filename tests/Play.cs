@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -27,7 +28,28 @@ public sealed class Play : IDisposable
         this.width = width;
         this.height = height;
         Console.SetError(log);
+        ResetStatics();
         Host = new GameHost(DataDir, language, editor, width, height);
+    }
+
+    /// <summary>
+    /// A new process starts with the game's static state empty; a second start in the same process
+    /// empties it the same way.
+    /// </summary>
+    internal static void ResetStatics()
+    {
+        Singleton<PlayerDataSystem>.Instance = null;
+        PlayerPrefsSystem.IsLoaded = false;
+        Doge.IsDragging = false;
+        ShopOpenTimes.Times = 0;
+        const BindingFlags flags = BindingFlags.Static | BindingFlags.NonPublic;
+        typeof(Doge).GetField("downCount", flags).SetValue(null, 0);
+        typeof(ResourceStation).GetField("_Instance", flags).SetValue(null, null);
+        ((System.Collections.IDictionary)typeof(TableStation).GetField("collection", flags).GetValue(null)).Clear();
+        // What the outside services remember lives in this process only.
+        UnityEngine.Purchasing.StoreStandIn.ClearReceipts();
+        UTNotifications.Manager.Instance.CancelAllNotifications();
+        NativeShare.LastSharedPath = null;
     }
 
     /// <summary>Typed commands, one a line; returns what they print.</summary>
@@ -52,6 +74,7 @@ public sealed class Play : IDisposable
     public void Restart()
     {
         Host.Quit();
+        ResetStatics();
         Host = new GameHost(DataDir, language, editor, width, height);
     }
 

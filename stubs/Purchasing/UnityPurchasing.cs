@@ -139,8 +139,8 @@ namespace UnityEngine.Purchasing
     }
 
     /// <summary>
-    /// The store behind the stand-in: fixed prices, the receipts it has granted (kept for the whole
-    /// process, across Engine.Reset, as a store account keeps them), answers two frames later.
+    /// The store behind the stand-in: fixed prices, the receipts of the purchases paid in this
+    /// process (a new start has none), answers two frames later.
     /// </summary>
     public static class StoreStandIn
     {
@@ -165,7 +165,7 @@ namespace UnityEngine.Purchasing
         }
 
         /// <summary>
-        /// Test hook: forgets every receipt granted so far.
+        /// Test hook: forgets every receipt granted so far, as a new start has none.
         /// </summary>
         public static void ClearReceipts()
         {
