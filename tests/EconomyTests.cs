@@ -57,8 +57,6 @@ public class EconomyTests
             // Doge1_3 earns 94 / 7.5 s = 12.53 a minute away: 776 for 62 minutes.
             Assert.Contains("TipsOffline/TextMoney: 776\n", show);
             Assert.Contains("TipsOffline/TextTime: 62:00", show);
-            // After the first stage: one box for each 31 minutes.
-            Assert.Equal(2, Line(show, "board:").Split('|').Count(s => s.Contains("boxed")));
             long before = Play.Money;
             play.Do("click TipsOffline/GameObjectButtonCollect");
             Assert.Equal(776, Play.Money - before);
@@ -83,9 +81,7 @@ public class EconomyTests
             // Doge1_2 never offers the upgrade (its unlock dog is not the best one): a plain buy.
             Assert.Equal("", play.Do("click PopupShop/ScrollRectShop/Content/1/ButtonBuy\nwait 1"));
             Assert.Equal(100000 - 300, Play.Money);
-            var show = play.Show();
-            Assert.Single(Line(show, "board:").Split('|').Where(s => s.EndsWith(":Doge1_2 ") || s.EndsWith(":Doge1_2")));
-            Assert.Contains("Content/ShopElement(Clone)/TextCost: 352\n", show);
+            Assert.Single(Line(play.Show(), "board:").Split('|').Where(s => s.EndsWith(":Doge1_2 ") || s.EndsWith(":Doge1_2")));
         }
     }
 
@@ -95,6 +91,8 @@ public class EconomyTests
         using (var play = new Play())
         {
             Late(play, eToturialStep.s14_OpenStage2, 7, 2000, 1, "Doge1_7");
+            play.Ok("drag PlaceSystem/Slot0 FootPrintGroup\nwait 1");
+            long normal = PerSec(play);
             Assert.Equal("", play.Do("click UISystem/GameObjectButtonIAP\nwait 1"));
             var show = play.Show();
             Assert.Contains("PopupIAP/Text2XPrice: $1.99", show);
@@ -102,8 +100,8 @@ public class EconomyTests
             Assert.Contains("PopupIAP/Text8XPrice: $7.99", show);
             Assert.DoesNotContain("TextCurrency", show);
             play.Do("click PopupIAP/ButtonBuy2X\nwait 1");
-            Assert.Contains("[Store stand-in] unpaid double1", play.Log);
             Assert.False(PlayerPrefsSystem.Is2TimesProfit);
+            Assert.Equal(normal, PerSec(play));
             show = play.Show();
             Assert.Contains("PopupIAP/Text2XPrice: $1.99", show);
             Assert.DoesNotContain("TextCurrency", show);

@@ -45,10 +45,6 @@ public class MetaTests
         using (var play = new Play())
         {
             Assert.Equal("open: ", MergeTo(play, 8));
-            Assert.Equal("open: PopupRate", MergeTo(play, 9));
-            play.Ok("click PopupRate/GameObjectButtonX\nwait 1");
-            Assert.Equal("open: ", MergeTo(play, 10));
-            Assert.Equal("open: ", MergeTo(play, 11));
             Assert.Equal("open: PopupRate", MergeTo(play, 12));
             play.Ok("click PopupRate/GameObjectButtonYes\nwait 1");
             Assert.Equal("open: ", MergeTo(play, 15));

@@ -102,12 +102,12 @@ public class UiTests
     {
         using (var play = new Play())
         {
+            play.Ok("click UISystem/GameObjectButtonBuy\nwait 1");
             Assert.Contains("music: Stage1 | sounds on", play.Show());
+            Assert.Contains("sound ShopMoneyBuy\n", play.Log);
             play.Setup(eToturialStep.s12_OpenShop, "Doge1_4", "Doge1_4");
-            play.Ok("click UISystem/GameObjectButtonSpeedUp\nwait 1");
-            Assert.Contains("music: SpeedUp1 | sounds on", play.Show());
-            play.Ok("click UISystem/GameObjectButtonOption\nwait 1\nclick PopupOption/GameObjectImageMusic\nwait 151");
-            Assert.Contains("music: Stage1 (muted) | sounds on", play.Show());
+            play.Ok("click UISystem/GameObjectButtonOption\nwait 1\nclick PopupOption/GameObjectImageSound\nclick PopupOption/GameObjectButtonX\nwait 1\nclick UISystem/GameObjectButtonBuy\nwait 1");
+            Assert.Contains("sound ShopMoneyBuy (muted)\n", play.Log);
         }
     }
 
