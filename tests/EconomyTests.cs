@@ -81,7 +81,7 @@ public class EconomyTests
             // Doge1_2 never offers the upgrade (its unlock dog is not the best one): a plain buy.
             Assert.Equal("", play.Do("click PopupShop/ScrollRectShop/Content/1/ButtonBuy\nwait 1"));
             Assert.Equal(100000 - 300, Play.Money);
-            Assert.Single(Line(play.Show(), "board:").Split('|').Where(s => s.EndsWith(":Doge1_2 ") || s.EndsWith(":Doge1_2")));
+            Assert.Single(Line(play.Show(), "board:").Split('|'), s => s.EndsWith(":Doge1_2 ") || s.EndsWith(":Doge1_2"));
         }
     }
 
