@@ -359,7 +359,7 @@ public class GameHost
     {
         var canvas = t;
         while (canvas != null && canvas.gameObject.GetComponent<CanvasScaler>() == null) canvas = canvas.parent;
-        if (canvas == null) return Camera.main.WorldToScreenPoint(t.position);
+        if (canvas == null) return Camera.main == null ? new Vector2(Screen.width / 2f, Screen.height / 2f) : (Vector2)Camera.main.WorldToScreenPoint(t.position);
         var at = Vector2.zero;
         for (var p = t; p != canvas; p = p.parent) at += ((RectTransform)p).anchoredPosition;
         return new Vector2(Screen.width / 2f, Screen.height / 2f) + at * (Screen.height / canvas.gameObject.GetComponent<CanvasScaler>().referenceResolution.y);
