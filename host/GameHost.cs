@@ -357,12 +357,13 @@ public class GameHost
     /// <summary>A world object's place through the camera; a canvas's, from the screen's centre in canvas units.</summary>
     static Vector2 ScreenOf(Transform t)
     {
+        var centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
         var canvas = t;
         while (canvas != null && canvas.gameObject.GetComponent<CanvasScaler>() == null) canvas = canvas.parent;
-        if (canvas == null) return Camera.main == null ? new Vector2(Screen.width / 2f, Screen.height / 2f) : (Vector2)Camera.main.WorldToScreenPoint(t.position);
+        if (canvas == null) return Camera.main == null ? centre : (Vector2)Camera.main.WorldToScreenPoint(t.position);
         var at = Vector2.zero;
         for (var p = t; p != canvas; p = p.parent) at += ((RectTransform)p).anchoredPosition;
-        return new Vector2(Screen.width / 2f, Screen.height / 2f) + at * (Screen.height / canvas.gameObject.GetComponent<CanvasScaler>().referenceResolution.y);
+        return centre + at * (Screen.height / canvas.gameObject.GetComponent<CanvasScaler>().referenceResolution.y);
     }
 
     static string NameOf(UnityEngine.Object o) => o == null ? "none" : o.name;
@@ -399,8 +400,8 @@ public class GameHost
             foreach (var c in root.GetComponentsInChildren<Component>())
             {
                 if (!(c is EventTriggerListener || c is Doge || c is FootPrintGroup) || !OnScreen(c.gameObject)) continue;
-                var at = c is Doge ? ((Doge)c).FINGER_NORMAL_POS : c.transform.position;
-                float d = c is FootPrintGroup && ((FootPrintGroup)c).Collider2DThis.OverlapPoint(point) ? 0f : Vector2.Distance(at, point);
+                var at = c is Doge doge ? doge.FINGER_NORMAL_POS : c.transform.position;
+                float d = c is FootPrintGroup zone && zone.Collider2DThis.OverlapPoint(point) ? 0f : Vector2.Distance(at, point);
                 if (d < bestDistance)
                 {
                     bestDistance = d;
