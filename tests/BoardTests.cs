@@ -23,6 +23,8 @@ public class BoardTests
             data.SetMaxdDogeID(id);
             data.SetDogePlaceStateAndSave(i, new DogePlaceState { ID = id, IsBoxing = slots[i] != id });
         }
+        // The clone timer's rolls repeat from run to run.
+        UnityEngine.Random.InitState(1);
         play.Restart();
         return play;
     }
