@@ -201,14 +201,19 @@ public class GameHost
         return null;
     }
 
-    /// <summary>While a popup or tip is open, its dimmer covers everything outside the open ones.</summary>
-    static bool Covered(GameObject go)
+    readonly List<string> opened = new List<string>();
+
+    /// <summary>While popups or tips are open, the dimmer of the one opened last covers everything else.</summary>
+    bool Covered(GameObject go)
     {
+        var open = OpenPanels().ToList();
+        opened.RemoveAll(p => !open.Contains(p));
+        opened.AddRange(open.Except(opened));
         var ui = UnityEngine.Object.FindObjectOfType<UISystem>();
         if (ui == null || !ui.HavePopupOrTipsShow()) return false;
         var root = go.transform;
         while (root.parent != null) root = root.parent;
-        return !OpenPanels().Contains(root.name);
+        return root.name != opened.Last();
     }
 
     string Click(string path)
@@ -400,7 +405,7 @@ public class GameHost
             foreach (var c in root.GetComponentsInChildren<Component>())
             {
                 if (!(c is EventTriggerListener || c is Doge || c is FootPrintGroup) || !OnScreen(c.gameObject)) continue;
-                var at = c is Doge doge ? doge.FINGER_NORMAL_POS : c.transform.position;
+                var at = c is Doge doge ? (doge.IsOnRace ? doge.FINGER_RECALL_POS : doge.FINGER_NORMAL_POS) : c.transform.position;
                 float d = c is FootPrintGroup zone && zone.Collider2DThis.OverlapPoint(point) ? 0f : Vector2.Distance(at, point);
                 if (d < bestDistance)
                 {

@@ -125,7 +125,6 @@ public static class Scenes
 
         var dpi = Root("DpiSystem", typeof(DpiSystem)).GetComponent<DpiSystem>();
         Set(dpi, "CameraMain", camera);
-        Set(dpi, "CanvasScalersAll", new[] { canvas.GetComponent<CanvasScaler>(), value.GetComponent<CanvasScaler>() });
         Set(dpi, "RectTransformTextMoney", value.transform.Find("TextMoney"));
 
         Fill(Root("AdsSystem", typeof(AdsSystem)).GetComponent<AdsSystem>());
@@ -137,6 +136,7 @@ public static class Scenes
         Fill(cheater.GetComponent<Cheater>());
 
         BuildPopups(canvas);
+        Set(dpi, "CanvasScalersAll", roots.ConvertAll(r => r.GetComponent<CanvasScaler>()).FindAll(s => s != null).ToArray());
     }
 
     static void BuildPlaces()
@@ -254,7 +254,7 @@ public static class Scenes
 
     static GUIBase Popup(Type type)
     {
-        var go = Root(type.Name, type);
+        var go = Root(type.Name, type, typeof(Canvas), typeof(CanvasScaler));
         // Popups wait off screen until shown, as laid out in the scene.
         ((RectTransform)go.transform).anchoredPosition = Vector2.right * 10000f;
         return (GUIBase)go.GetComponent(type);
@@ -289,6 +289,7 @@ public static class Scenes
         Set(share, "SpritesPhoto", Array.ConvertAll((ShareBackground[])Enum.GetValues(typeof(ShareBackground)), b => Blank<Sprite>(b.ToString())));
         Set(share, "CanvasMain", canvas.GetComponent<Canvas>());
         Fill(share);
+        ((GameObject)Get(share, "GameObjectImageLogo")).SetActive(false);
     }
 
     static GameObject ShopRowTemplate(Transform parent)
@@ -363,6 +364,10 @@ public static class Scenes
             Set(doge, particle, Prefab("Particle"));
         }
         Fill(doge, null, "UnityArmatureComponentDoge", "TransformDogeAnimate");
+        foreach (var sprite in new[] { "SpriteRendererStay", "SpriteRendererFuseLeft", "SpriteRendererFuseRight" })
+        {
+            ((SpriteRenderer)Get(doge, sprite)).color = Color.clear;
+        }
     }
 
     static void DogeRunPrefab(GameObject go)
