@@ -151,8 +151,8 @@ public class AdsSystem : SingletonMono<AdsSystem>
         Debug.Log("AdsSystem ShowAdMobRewardBasedVideo");
         StartCoroutine(RunAdMobRewardBasedVideo());
         // The reward callback runs right after the coroutine starts, without waiting for the video
-        // to close. A null argument skips it.
-        if (adsCallBackClass != null)
+        // to close. A null argument or an unset callback skips it.
+        if (adsCallBackClass != null && adsCallBackClass.OnAdRewardedCallBack != null)
         {
             adsCallBackClass.OnAdRewardedCallBack.Invoke();
         }

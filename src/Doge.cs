@@ -882,7 +882,10 @@ public class Doge : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUp
         }
 
         TransformDogeAnimate.DOLocalMove(DogeAnimateLocalPos, 0.25f);
-        TransformBox.DOLocalMove(BoxAnimateLocalPos, 0.25f);
+        if (TransformBox != null)
+        {
+            TransformBox.DOLocalMove(BoxAnimateLocalPos, 0.25f);
+        }
     }
 
     private void RemoveDoge()

@@ -83,9 +83,9 @@ public class DogeRun : MonoBehaviour, IUpdateMono, ISpeedObserver, IPointerDownH
         _Money = IAP_Magnification(_Money);
         if(SingletonMono<FootPrintGroup>.Instance.IsAdd10Per()) //足跡加倍效果
         { 
-            // Goes through float and truncates back to long, so a 1,000 profit becomes 1,100, but
-            // 15 becomes 16 (16.5 truncated). Very large values lose precision in the float.
-            float _MoneyChange = (float)_Money * 1.1f ;
+            // Goes through double and truncates back to long, so a 1,000 profit becomes 1,100, but
+            // 15 becomes 16 (16.5 truncated).
+            double _MoneyChange = (double)_Money * 1.1 ;
             _Money = (long)_MoneyChange; 
         }
 

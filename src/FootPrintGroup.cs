@@ -303,6 +303,7 @@ public class FootPrintGroup : SingletonMono<FootPrintGroup>
             }
             yield return new WaitForFixedUpdate();
         }
+        flashing = false;
     }
 
     /// <summary>

@@ -27,6 +27,7 @@ public class GameSystem : SingletonMono<GameSystem>, IUpdateMono, ISpeedSubject
     TutorialSystem tutorial = null;
     List<ISpeedObserver> observers = null;
     NetworkReachability networkStatus;
+    bool isInitialized = false;
     private List<string> ListTrailColor = new List<string>() { "FF3232", "FF9000", "FFF600", "2AFF00", "00FF9C", "5CFFF5", "259BFF", "4D5EFF", "CC00FF", "FE82FF" };
 
     public int NowStage => SceneManager.GetActiveScene().buildIndex;
@@ -84,6 +85,7 @@ public class GameSystem : SingletonMono<GameSystem>, IUpdateMono, ISpeedSubject
 
         networkStatus = Application.internetReachability;
         UISystem.Instance.ShowSpeedVedioIcon(Application.internetReachability != NetworkReachability.NotReachable);
+        isInitialized = true;
     }
 
     IEnumerator DelayHideBigDamnBlock()
@@ -334,7 +336,7 @@ public class GameSystem : SingletonMono<GameSystem>, IUpdateMono, ISpeedSubject
         {
             // The doubling is applied before the bonus, and each step truncates back to long.
             // Example: 100 becomes 200, then 220 with the footprint bonus.
-            value = (long)System.Math.Round((value * 2f),2);
+            value = (long)System.Math.Round((value * 2d),2);
         }
 
         if (FootPrintGroup.Instance.IsAdd10Per())
@@ -363,8 +365,9 @@ public class GameSystem : SingletonMono<GameSystem>, IUpdateMono, ISpeedSubject
             ClosePauseSave();
             Debug.Log("Game Pause");
         }
-        else
+        else if (isInitialized)
         {
+            // Unity also sends the resume just after Awake; the launch's grant is InitializeGame's.
             MathOffline();
             OfflineBox();
         }
@@ -385,7 +388,7 @@ public class GameSystem : SingletonMono<GameSystem>, IUpdateMono, ISpeedSubject
         Singleton<PlayerDataSystem>.Instance.Save();
     }
 
-    private const float MULTIPLE_Bonus = 1.1f;
+    private const double MULTIPLE_Bonus = 1.1;
 
     public const int OFFLINE_TIME_MIN = 3;
     public const int OFFLINE_TIME_LIMIT = 240;

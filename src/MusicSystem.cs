@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Persists across scene loads and applies the saved mute flags on wake; volume is not persisted
-/// here and stays at the AudioSource values.
+/// here: fades and track changes keep the AudioSource's level, or the one SetBGMVolume set.
 /// </summary>
 public class MusicSystem : SingletonMono<MusicSystem>
 {
@@ -20,11 +20,13 @@ public class MusicSystem : SingletonMono<MusicSystem>
     private SoundData[] ListSound;
 
     private BGMName BGMNameNow;
+    private float BGMVolume;
 
     private void Awake()
     {
         DontDestroyOnLoad(gameObject);
         SetMusicManager();
+        BGMVolume = BGM.volume;
     }
 
     private void Start()
@@ -52,6 +54,9 @@ public class MusicSystem : SingletonMono<MusicSystem>
         // requests for that same name.
         BGMNameNow = bgm;
         BGM.loop = loop;
+        // A fade still running would put its own track back when it ends.
+        BGM.DOKill();
+        BGM.volume = BGMVolume;
 
         int index = Array.FindIndex(ListBGM, bgmMatch => bgmMatch.Name == bgm);
         if (index == -1)
@@ -124,6 +129,7 @@ public class MusicSystem : SingletonMono<MusicSystem>
     {
         value = Mathf.Clamp01(value);
 
+        BGMVolume = value;
         BGM.volume = value;
     }
 
@@ -167,9 +173,10 @@ public class MusicSystem : SingletonMono<MusicSystem>
                     if (BGM.mute == false)
                     {
                         BGM.Play();
-                        BGM.DOFade(1f, fadeTotalTime / 2f);
                     }
                 }
+                // The level comes back muted too, so unmuting later is heard.
+                BGM.DOFade(BGMVolume, fadeTotalTime / 2f);
             });
         }
     }

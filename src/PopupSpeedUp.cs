@@ -53,8 +53,7 @@ public class PopupSpeedUp : GUIBase
 
     private void Hide()
     {
-        // This calls base.Show, not base.Hide, so only the off-screen move below hides it.
-        base.Show();
+        base.Hide();
 
         RectTransformThis.anchoredPosition = Vector2.right * 10000;
         IsOpen = false;

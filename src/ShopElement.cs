@@ -200,7 +200,8 @@ public class ShopElement : MonoBehaviour
 
     /// <summary>
     /// State 0 hides both ad buttons, 1 shows Free, and 2 shows the discount button. State 2 only
-    /// shows it if the discount trigger still matches and the discount has not already been taken.
+    /// shows it if the discount trigger still matches and the discount has not already been taken;
+    /// a taken discount hides it.
     /// </summary>
     void SetFreeOr10Per(byte state)
     {
@@ -222,6 +223,10 @@ public class ShopElement : MonoBehaviour
                 {
                     RectTransformButtonFree.anchoredPosition = ButtonHidePos;
                     RectTransformButton10Per.anchoredPosition = Vector2.zero;
+                }
+                else
+                {
+                    RectTransformButton10Per.anchoredPosition = ButtonHidePos;
                 }
             }
         }
@@ -371,9 +376,6 @@ public class ShopElement : MonoBehaviour
             return;
         }
         SingletonMono<MusicSystem>.Instance.PlaySound(SoundName.ButtonYes);
-        // Cloning is blocked until the free dog is placed. DelayDoFree clears the block, and it
-        // only runs after the ad reward.
-        SingletonMono<CloneSystem>.Instance.CanNotDoCloneTime = true;
 
         // In the editor the reward is granted at once without showing an ad.
         if (Application.isEditor)
@@ -412,6 +414,9 @@ public class ShopElement : MonoBehaviour
 
     void DoFree()
     {
+        // Cloning is blocked from the reward until DelayDoFree has placed the free dog; an ad that
+        // gives no reward leaves cloning as it was.
+        SingletonMono<CloneSystem>.Instance.CanNotDoCloneTime = true;
         AnalyticsSystem.FinishUseFree(ID);
         ShopOpenTimes.Times = 0;
         StartCoroutine(DelayDoFree());

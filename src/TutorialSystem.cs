@@ -260,7 +260,7 @@ public class TutorialSystem : MonoBehaviour
         var speed = (end.x - start.x) > Distance ? LONG_MOVE_SPEED : SHORT_MOVE_SPEED;
         while (true)
         {
-            TransformFinger.position = Vector3.MoveTowards(TransformFinger.position, end, speed * Time.fixedDeltaTime);
+            TransformFinger.position = Vector3.MoveTowards(TransformFinger.position, end, speed * Time.deltaTime);
 
             // Exits as soon as the player's step advances; the finger animation is resumed first,
             // so it is never left frozen on frame 0.
@@ -337,7 +337,7 @@ public class TutorialSystem : MonoBehaviour
         while (true)
         {
             // The fuse demo always moves at 3 units per second, whatever the distance.
-            TransformFinger.position = Vector3.MoveTowards(TransformFinger.position, end, 3 * Time.fixedDeltaTime);
+            TransformFinger.position = Vector3.MoveTowards(TransformFinger.position, end, 3 * Time.deltaTime);
 
             if (Singleton<PlayerDataSystem>.Instance.CurrStep != step)
             {
@@ -379,7 +379,7 @@ public class TutorialSystem : MonoBehaviour
         var speed = (end.x - start.x) > Distance ? LONG_MOVE_SPEED : SHORT_MOVE_SPEED;
         while (true)
         {
-            TransformFinger.position = Vector3.MoveTowards(TransformFinger.position, end, speed * Time.fixedDeltaTime);
+            TransformFinger.position = Vector3.MoveTowards(TransformFinger.position, end, speed * Time.deltaTime);
 
             // This tip has no tutorial step; it runs until GameSystem reports the tip hidden, and
             // then it also hides the finger.

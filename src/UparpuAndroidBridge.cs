@@ -37,10 +37,11 @@ public class UparpuAndroidBridge
     
     public bool isRewardedVideoAvailable()
     {
+        var isRewardedVideoAvailable = false;
         try
         {
             Debug.Log("uparpu isRewardedVideoAvailable");
-            var isRewardedVideoAvailable = getBridge().CallStatic <bool> ("isVideoAdReady");
+            isRewardedVideoAvailable = getBridge().CallStatic <bool> ("isVideoAdReady");
             // When no video is ready, this check also starts a new load.
             if (!isRewardedVideoAvailable)
             {
@@ -52,7 +53,7 @@ public class UparpuAndroidBridge
             Debug.Log("uparpu AndroidBridge not exit");
         }
 
-        return true;
+        return isRewardedVideoAvailable;
     }
     
     

@@ -79,11 +79,12 @@ public class ValueSystem : SingletonMono<ValueSystem>
             UnityEventMoneyOnChange.Invoke();
 
             // A decrease, or no change, shows at once; only an increase counts up over half a
-            // second.
+            // second. An earlier count-up still running stops first.
+            this.DOKill();
             if (ShowMoney >= money)
                 ShowMoney = money;
             else
-                DOTween.To(() => ShowMoney, x => ShowMoney = x, money, 0.5f);
+                DOTween.To(() => ShowMoney, x => ShowMoney = x, money, 0.5f).SetTarget(this);
         }
     }
 

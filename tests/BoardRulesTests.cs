@@ -24,6 +24,8 @@ public class BoardRulesTests
             Assert.Equal(9, Play.Money);   // 100 + 107 + 114
             Assert.Contains("TextBuyCost: 122", show);   // 100 x 1.07^3
             Assert.Contains("board: 0:Doge1_3 | 1:Doge1_1 | 2:Doge1_1 | 3:Doge1_1\n", show);
+            play.Restart(quit: false);   // killed: each bought dog was saved in its own slot
+            Assert.Contains("board: 0:Doge1_3 | 1:Doge1_1 | 2:Doge1_1 | 3:Doge1_1\n", play.Show());
 
             play.Do("click UISystem/GameObjectButtonBuy");
             Assert.Contains("open: PopupNoSpace", play.Show());
@@ -63,6 +65,7 @@ public class BoardRulesTests
         {
             play.Do("click TipsNewStage/GameObjectButtonYes\ndrag PlaceSystem/Slot0 PlaceSystem/Slot1\nwait 1");
             Assert.Contains("board: 0:Doge1_3 | 1:Doge1_2 | 2:Doge1_1 boxed |", play.Show());
+            Assert.DoesNotContain("tween error", play.Log);   // a dog never boxed has no box to slide
             play.Do("drag PlaceSystem/Slot1 PlaceSystem/Slot2\nwait 1");
             Assert.Contains("board: 0:Doge1_3 | 1:Doge1_1 boxed | 2:Doge1_2 |", play.Show());
             play.Do("drag PlaceSystem/Slot3 PlaceSystem/Slot4\nwait 1");

@@ -128,6 +128,8 @@ public class BoardTests
             var board = BoardLine(play.Show());
             Assert.Contains("Doge1_1 boxed", board);   // best dog 3: CloneTable level 1 to 1
             int slot = board.Split('|').ToList().FindIndex(s => s.Contains("boxed"));
+            play.Restart(quit: false);   // killed: the box was saved in the slot it landed in
+            Assert.Equal(board, BoardLine(play.Show()));
             play.Do("click PlaceSystem/Slot" + slot + "\nwait 0.5");
             Assert.Contains(slot + ":Doge1_1 |", BoardLine(play.Show()) + " |");
         }

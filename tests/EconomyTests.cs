@@ -42,6 +42,7 @@ public class EconomyTests
             Assert.Contains("UISystem/GameObjectButtonSpeedUp/TextSpeedUpTime: 02:2", show);
             Assert.Contains("music: SpeedUp1", show);
             Assert.Contains("PopupSpeedUp", Line(show, "open:"));
+            Assert.DoesNotContain("uparpu showRewardedVideo", play.Log);   // no video is ready here
             Assert.Equal(normal * 2, PerSec(play));
         }
     }
@@ -81,7 +82,10 @@ public class EconomyTests
             // Doge1_2 never offers the upgrade (its unlock dog is not the best one): a plain buy.
             Assert.Equal("", play.Do("click PopupShop/ScrollRectShop/Content/1/ButtonBuy\nwait 1"));
             Assert.Equal(100000 - 300, Play.Money);
-            Assert.Single(Line(play.Show(), "board:").Split('|'), s => s.EndsWith(":Doge1_2 ") || s.EndsWith(":Doge1_2"));
+            var board = Line(play.Show(), "board:");
+            Assert.Single(board.Split('|'), s => s.EndsWith(":Doge1_2 ") || s.EndsWith(":Doge1_2"));
+            play.Restart(quit: false);   // killed: the bought dog was saved in the slot it landed in
+            Assert.Equal(board, Line(play.Show(), "board:"));
         }
     }
 

@@ -70,10 +70,10 @@ public sealed class Play : IDisposable
 
     public string Log => log.ToString();
 
-    /// <summary>Quit and start the game again on the same data folder.</summary>
-    public void Restart()
+    /// <summary>Quit (or, without quit, the app is killed) and start the game again on the same data folder.</summary>
+    public void Restart(bool quit = true)
     {
-        Host.Quit();
+        if (quit) Host.Quit();
         ResetStatics();
         Host = new GameHost(DataDir, language, editor, width, height);
     }

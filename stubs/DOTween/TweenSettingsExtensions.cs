@@ -1,4 +1,4 @@
-// Stand-in for DOTween's TweenSettingsExtensions: SetDelay, SetEase(AnimationCurve), OnComplete.
+// Stand-in for DOTween's TweenSettingsExtensions: SetDelay, SetEase(AnimationCurve), SetTarget, OnComplete.
 using UnityEngine;
 
 namespace DG.Tweening
@@ -18,6 +18,12 @@ namespace DG.Tweening
         {
             t.EaseCurve = animCurve;
             t.HasEaseCurve = true;
+            return t;
+        }
+
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            t.Target = target;
             return t;
         }
 
