@@ -27,12 +27,11 @@ public partial class PlayerDataSystem
 	/// </summary>
 	public float GetNewCost(string id)
 	{
-		long a = TableStation.Load<DogeTable>().BaseCost(id);
-		float b = TableStation.Load<DogeTable>().Level(id) != 1 ? LEVELn_COST_GCN : LEVEL1_COST_GCN;
-		float c = (float)GetDogeBuyStates(id).Times;
+		long baseCost = TableStation.Load<DogeTable>().BaseCost(id);
+		float rate = TableStation.Load<DogeTable>().Level(id) != 1 ? LEVELn_COST_GCN : LEVEL1_COST_GCN;
+		float times = GetDogeBuyStates(id).Times;
 
-		float newCost = a * Mathf.Pow(b, c);
-		return newCost;
+		return baseCost * Mathf.Pow(rate, times);
 	}
 
 	/// <summary>
@@ -42,10 +41,10 @@ public partial class PlayerDataSystem
 	public void AddDogeBuyStatesTime(string id)
 	{
 		CheckStage();
-		DogeBuyState temp = PlayerData.StageDatas[StageNow - 1].DogeBuyStates[id];
-		temp.Times += 1;
-		// Writing temp back keeps the change whether DogeBuyState is a struct or a class.
-		PlayerData.StageDatas[StageNow - 1].DogeBuyStates[id] = temp;
+		DogeBuyState buyState = PlayerData.StageDatas[StageNow - 1].DogeBuyStates[id];
+		buyState.Times += 1;
+		// Writing buyState back keeps the change whether DogeBuyState is a struct or a class.
+		PlayerData.StageDatas[StageNow - 1].DogeBuyStates[id] = buyState;
 
 		Save();
 	}
@@ -53,9 +52,9 @@ public partial class PlayerDataSystem
 	public void SetDogeBuyStatesIs10Per(string id, bool is10Per)
 	{
 		CheckStage();
-		DogeBuyState temp = PlayerData.StageDatas[StageNow - 1].DogeBuyStates[id];
-		temp.Is10Per = is10Per;
-		PlayerData.StageDatas[StageNow - 1].DogeBuyStates[id] = temp;
+		DogeBuyState buyState = PlayerData.StageDatas[StageNow - 1].DogeBuyStates[id];
+		buyState.Is10Per = is10Per;
+		PlayerData.StageDatas[StageNow - 1].DogeBuyStates[id] = buyState;
 		Save();
 	}
 	#endregion

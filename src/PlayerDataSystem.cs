@@ -81,9 +81,8 @@ public partial class PlayerDataSystem : Singleton<PlayerDataSystem>
     private bool CheckFileFailed()
     {
         var fileData = File.ReadAllBytes(FilePath);
-        var s = Encoding.UTF8.GetString(fileData);
-        PlayerData playerData = null;
-        playerData = JsonConvert.DeserializeObject<PlayerData>(s);
+        var json = Encoding.UTF8.GetString(fileData);
+        PlayerData playerData = JsonConvert.DeserializeObject<PlayerData>(json);
 
         if (playerData == null)
         {
@@ -123,8 +122,7 @@ public partial class PlayerDataSystem : Singleton<PlayerDataSystem>
     }
     private bool CheckFailed()
     {
-        PlayerData playerData = null;
-        playerData = JsonConvert.DeserializeObject<PlayerData>(PlayerPrefsSystem.SaveDataString);
+        PlayerData playerData = JsonConvert.DeserializeObject<PlayerData>(PlayerPrefsSystem.SaveDataString);
 
         if (playerData == null)
         {
@@ -156,7 +154,7 @@ public partial class PlayerDataSystem : Singleton<PlayerDataSystem>
         }
         else
         {
-            if (PlayerPrefsSystem.SaveDataString != "aaa")
+            if (PlayerPrefsSystem.SaveDataString != PlayerPrefsSystem.NO_DATA)
             {
                 {
                     if (PlayerPrefsSystem.ReadSaveType == 1)
@@ -171,7 +169,7 @@ public partial class PlayerDataSystem : Singleton<PlayerDataSystem>
             }
             else
             {
-                if (PlayerPrefsSystem.SaveDataStringBackUp != "aaa")
+                if (PlayerPrefsSystem.SaveDataStringBackUp != PlayerPrefsSystem.NO_DATA)
                 {
                     if (PlayerPrefsSystem.ReadSaveType == 1)
                     {
@@ -189,8 +187,8 @@ public partial class PlayerDataSystem : Singleton<PlayerDataSystem>
                     if (File.Exists(FilePath))
                     {
                         var fileData = File.ReadAllBytes(FilePath);
-                        var s = Encoding.UTF8.GetString(fileData);
-                        PlayerPrefsSystem.SaveDataString = s;
+                        var json = Encoding.UTF8.GetString(fileData);
+                        PlayerPrefsSystem.SaveDataString = json;
                         Debug.LogError("Old Version");
                         Debug.Log(PlayerPrefsSystem.SaveDataString);
                         if (PlayerPrefsSystem.ReadSaveType == 1)
@@ -253,9 +251,9 @@ public partial class PlayerDataSystem : Singleton<PlayerDataSystem>
     private PlayerData LoadFileToDeserialize(string filePath)
     {
         var fileData = File.ReadAllBytes(filePath);
-        var s = Encoding.UTF8.GetString(fileData);
-        Debug.Log(s);
-        return JsonConvert.DeserializeObject<PlayerData>(s);
+        var json = Encoding.UTF8.GetString(fileData);
+        Debug.Log(json);
+        return JsonConvert.DeserializeObject<PlayerData>(json);
     }
     /// <summary>
     /// loadBackup picks which string is read first. The other string is the fallback, both for a
@@ -340,8 +338,7 @@ public partial class PlayerDataSystem : Singleton<PlayerDataSystem>
     {
         get
         {
-            var scene = SceneManager.GetActiveScene();
-            return scene.buildIndex;
+            return SceneManager.GetActiveScene().buildIndex;
         }
     }
     /// <summary>
@@ -366,9 +363,9 @@ public partial class PlayerDataSystem : Singleton<PlayerDataSystem>
         CheckStage();
 
         // Level is capped at 99.
-        if (level >= 99)
+        if (level >= GameSystem.MaxLevel)
         {
-            level = 99;
+            level = GameSystem.MaxLevel;
         }
 
         PlayerData.StageDatas[StageNow - 1].Level = level;
@@ -409,9 +406,9 @@ public partial class PlayerDataSystem : Singleton<PlayerDataSystem>
     {
         CheckStage();
         // The cap is 10^18 - 1, which is below long.MaxValue (about 9.22 × 10^18).
-        if (money >= 999999999999999999)
+        if (money >= UsefullMethod.MAX_MONEY)
         {
-            money = 999999999999999999;
+            money = UsefullMethod.MAX_MONEY;
         }
         PlayerData.StageDatas[StageNow - 1].Money = money;
     }
@@ -506,9 +503,9 @@ public partial class PlayerDataSystem : Singleton<PlayerDataSystem>
     {
         AnalyticsSystem.FinishStep(step);
 
-        int s = (int)step;
-        s++;
-        CurrStep = (eToturialStep)s;
+        int next = (int)step;
+        next++;
+        CurrStep = (eToturialStep)next;
     }
     #endregion
 

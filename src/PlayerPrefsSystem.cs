@@ -11,7 +11,7 @@ public static class PlayerPrefsSystem
     /// <summary>
     /// Marks a string that was never stored; PlayerDataSystem.Load reads it as no save.
     /// </summary>
-    private const string NO_DATA = "aaa";
+    internal const string NO_DATA = "aaa";
 
     public static int GoToStage
     {

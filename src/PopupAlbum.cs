@@ -59,7 +59,7 @@ public class PopupAlbum : GUIBase
     {
         SetupPage();
 
-        this.ScrollRectAlbum.onValueChanged.AddListener(new UnityEngine.Events.UnityAction<UnityEngine.Vector2>(this.ScrollRectAlbumOnDrag));
+        this.ScrollRectAlbum.onValueChanged.AddListener(this.ScrollRectAlbumOnDrag);
         EventTriggerListener.Get(this.GameObjectButtonX).onClick += this.ClickClose;
     }
 
@@ -71,13 +71,13 @@ public class PopupAlbum : GUIBase
 
         // The dog list is looked up by the active scene's build index, so the page count follows
         // whichever scene is loaded when Start runs.
-        System.Collections.Generic.List<string> stringList = dogeTable.ListStageDogeID(UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+        System.Collections.Generic.List<string> dogeIds = dogeTable.ListStageDogeID(UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
 
         //取得總共有幾頁 = x / 8 + 1
-        int pageCount = stringList.Count / 8;
+        int pageCount = dogeIds.Count / 8;
         // Ceiling division: 17 dogs give 17 / 8 = 2 full pages plus a remainder of 1, so 3 pages;
         // 16 give exactly 2; 0 gives no pages.
-        if (stringList.Count % 8 > 0)
+        if (dogeIds.Count % 8 > 0)
         {
             //一但有餘數，就要進一頁
             pageCount++;

@@ -135,8 +135,7 @@ public class PopupRate : GUIBase
 
     private void SendAnalytics(bool isRate)
     {
-        var playerData = Singleton<PlayerDataSystem>.Instance;
-        string id = playerData.GetMaxDogeID();
+        string id = Singleton<PlayerDataSystem>.Instance.GetMaxDogeID();
         int idLevel = TableStation.Load<DogeTable>().Level(id);
 
         // Levels below 9 report as Rate1, 9 as Rate2 and 12 as Rate3; levels 10, 11 and above 12

@@ -157,7 +157,7 @@ public class PopupShare : GUIBase
     {
         get
         {
-            return Application.persistentDataPath + "/ScreenShot.png";
+            return Application.persistentDataPath + "/" + SHARE_PHOTO_NAME;
         }
     }
 
