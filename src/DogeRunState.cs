@@ -8,7 +8,7 @@ public class DogeRunStateContext
     public DogeRunStateContext() { }
 
     /// <summary>
-    /// The old state's StateEnd runs before the new state's StartStart; MoveIn uses its end step to
+    /// The old state's StateEnd runs before the new state's StateStart; MoveIn uses its end step to
     /// apply the current speed.
     /// </summary>
     public void SetState(IDogeRunState dogeRunState)
@@ -189,7 +189,7 @@ public class DogeRunStateCircleUp : IDogeRunState
         float _Radian = DogeRun.Speed * Time.deltaTime / Radius;
         // Rotating about the transform's own forward axis turns the dog around the centre and
         // keeps it facing along the curve.
-        DogeRun.TransformDogeRun.RotateAround(Center, DogeRun.TransformDogeRun.forward, 57.29578f * _Radian);
+        DogeRun.TransformDogeRun.RotateAround(Center, DogeRun.TransformDogeRun.forward, Mathf.Rad2Deg * _Radian);
     }
 
     private void RunAroundCenter()
@@ -287,9 +287,7 @@ public class DogeRunStateCircleDown : IDogeRunState
     {
         //角度 = 弧得 / 半徑
         float _Radian = DogeRun.Speed * Time.deltaTime / Radius;
-
-        float _Degree = _Radian * 180 / (float)System.Math.PI;
-        DogeRun.TransformDogeRun.RotateAround(Center, DogeRun.TransformDogeRun.forward, 57.29578f * _Radian);
+        DogeRun.TransformDogeRun.RotateAround(Center, DogeRun.TransformDogeRun.forward, Mathf.Rad2Deg * _Radian);
     }
 
     private void RunAroundCenter()

@@ -22,7 +22,7 @@ public class DpiData
     public static void SetDPI()
     {
         // Height over width rounded to two places; 1920x1080 gives 1.78.
-        var checkX = (float)System.Math.Round((float)Screen.height / (float)Screen.width, 2);
+        var checkX = (float)System.Math.Round((float)Screen.height / Screen.width, 2);
 
         // Anything at 2.0 or taller, such as 2340x1080 giving 2.17, uses the 18:9 layout.
         if (checkX >= Check_18_9)

@@ -105,9 +105,9 @@ public class FootPrintGroup : SingletonMono<FootPrintGroup>
     /// </summary>
     public void AwakePlace()
     {
-        if (Singleton<PlayerDataSystem>.Instance.GetLevel() > 10)
+        if (Singleton<PlayerDataSystem>.Instance.GetLevel() > MaxHave)
         {
-            PlaceHave = 10;
+            PlaceHave = MaxHave;
         }
         else
         {
@@ -130,9 +130,9 @@ public class FootPrintGroup : SingletonMono<FootPrintGroup>
     /// </summary>
     public void AddOnePlace()
     {
-        if (PlaceHave >= 10)
+        if (PlaceHave >= MaxHave)
         {
-            PlaceHave = 10;
+            PlaceHave = MaxHave;
             return;
         }
         SpriteRenderersFootPrint[PlaceHave].color = Color.white;
@@ -165,12 +165,12 @@ public class FootPrintGroup : SingletonMono<FootPrintGroup>
         {
             return;
         }
-        for (int num = SpriteRenderersFootPrint.Length - 1; num >= 0; num--)
+        for (int i = SpriteRenderersFootPrint.Length - 1; i >= 0; i--)
         {
-            if (SpriteRenderersFootPrint[num].sprite == FullFoot)
+            if (SpriteRenderersFootPrint[i].sprite == FullFoot)
             {
-                SpriteRenderersFootPrint[num].sprite = HollowFoot;
-                SpriteRenderersFootPrint[num].color = Color.white;
+                SpriteRenderersFootPrint[i].sprite = HollowFoot;
+                SpriteRenderersFootPrint[i].color = Color.white;
                 break;
             }
         }
@@ -198,12 +198,12 @@ public class FootPrintGroup : SingletonMono<FootPrintGroup>
         TextNowPlace.text = string.Format("{0}/{1}", PlaceSet.ToString(), PlaceHave.ToString());
         if (IsAdd10Per())
         {
-            GameObjectTextNowPlace.SetActive(value: false);
-            GameObjectAdd10Per.SetActive(value: true);
+            GameObjectTextNowPlace.SetActive(false);
+            GameObjectAdd10Per.SetActive(true);
             ParticleSystemTipsAdd10Per.Play();
             ParticleSystemAdd10PerBig.Play();
-            GameObjectStartBlue.SetActive(value: false);
-            GameObjectStartGold.SetActive(value: true);
+            GameObjectStartBlue.SetActive(false);
+            GameObjectStartGold.SetActive(true);
             if (showAnimate)
             {
                 // Plays once at double speed. The coroutine makes the label follow the armature's
@@ -216,16 +216,16 @@ public class FootPrintGroup : SingletonMono<FootPrintGroup>
         }
         else
         {
-            GameObjectTextNowPlace.SetActive(value: true);
-            GameObjectAdd10Per.SetActive(value: false);
+            GameObjectTextNowPlace.SetActive(true);
+            GameObjectAdd10Per.SetActive(false);
             ParticleSystemTipsAdd10Per.Stop();
-            GameObjectStartBlue.SetActive(value: true);
-            GameObjectStartGold.SetActive(value: false);
+            GameObjectStartBlue.SetActive(true);
+            GameObjectStartGold.SetActive(false);
             // The stage-2 shine is optional, hence the null check; it is hidden whenever the bonus
             // is lost.
             if (SingletonMono<GameSystem>.Instance.NowStage == 2 && GameObjectStartGoldShine != null)
             {
-                GameObjectStartGoldShine.SetActive(value: false);
+                GameObjectStartGoldShine.SetActive(false);
             }
             if (showAnimate)
             {
@@ -251,8 +251,8 @@ public class FootPrintGroup : SingletonMono<FootPrintGroup>
         RectTransformAdd10Per.localScale = Vector3.one * 0.9f;
         if (SingletonMono<GameSystem>.Instance.NowStage == 2 && GameObjectStartGoldShine != null)
         {
-            GameObjectStartGold.SetActive(value: false);
-            GameObjectStartGoldShine.SetActive(value: true);
+            GameObjectStartGold.SetActive(false);
+            GameObjectStartGoldShine.SetActive(true);
         }
     }
 

@@ -100,28 +100,28 @@ public class GameSystem : SingletonMono<GameSystem>, IUpdateMono, ISpeedSubject
     IEnumerator CheckOtherStageOfflineFull()
     {
         UISystem.Instance.HideOfflineFullTips();
-        if ((int)Singleton<PlayerDataSystem>.Instance.CurrStep > 13)
+        if (Singleton<PlayerDataSystem>.Instance.CurrStep > eToturialStep.s14_OpenStage2)
         {
-            int alsoIndex = 1;
+            int otherStage = 1;
             switch(NowStage)
             {
                 case  1:
-                    alsoIndex = 2;
+                    otherStage = 2;
                     break;
                 case  2:
-                    alsoIndex = 1;
+                    otherStage = 1;
                     break;
             }
 
             // Compares against the other stage's leave time, so the tip appears only once that
             // stage's idle earnings have reached the current stage's cap. Example: cap 240 and the
             // other stage left 100 minutes ago means the loop keeps waiting for 140 more minutes.
-            bool flagFullTime = new System.TimeSpan(UnbiasedTime.Instance.Now().Ticks - Singleton<PlayerDataSystem>.Instance.GetLeaveStageTime(alsoIndex).Ticks).TotalMinutes < CheckTimeLimit();
+            bool isBelowLimit = new System.TimeSpan(UnbiasedTime.Instance.Now().Ticks - Singleton<PlayerDataSystem>.Instance.GetLeaveStageTime(otherStage).Ticks).TotalMinutes < CheckTimeLimit();
             // Re-evaluated every frame, so the tip shows on the first frame the elapsed time
             // reaches the cap, even while the player stays in this scene.
-            while (flagFullTime)
+            while (isBelowLimit)
             {
-                flagFullTime = new System.TimeSpan(UnbiasedTime.Instance.Now().Ticks - Singleton<PlayerDataSystem>.Instance.GetLeaveStageTime(alsoIndex).Ticks).TotalMinutes < CheckTimeLimit();
+                isBelowLimit = new System.TimeSpan(UnbiasedTime.Instance.Now().Ticks - Singleton<PlayerDataSystem>.Instance.GetLeaveStageTime(otherStage).Ticks).TotalMinutes < CheckTimeLimit();
                 yield return null;
             }
             UISystem.Instance.ShowOfflineFullTips();
@@ -320,15 +320,13 @@ public class GameSystem : SingletonMono<GameSystem>, IUpdateMono, ISpeedSubject
     long CalculateTotalMoneyPerSec()
     {
         long value = 0;
-        long tmpFloat = 0;
         for (int i = 0; i < observers.Count; i++)
         {
             // Only DogeRun observers produce income. Any other ISpeedObserver is notified but adds
             // nothing here.
             if (observers[i] is DogeRun)
             {
-                tmpFloat = (observers[i] as DogeRun).NowMoneyPerSec();
-                value += tmpFloat;
+                value += (observers[i] as DogeRun).NowMoneyPerSec();
             }
         }
 
@@ -506,16 +504,14 @@ public class GameSystem : SingletonMono<GameSystem>, IUpdateMono, ISpeedSubject
     public void ShowOffline(int totalMin)
     {
         double totalMoney = 0;
-        double tmpMoney = 0;
         // Only racers flagged IsOnRace earn while away. Their income is per-unit profit times
         // minutes, summed as double and truncated to long on display.
-        for (int i = Singleton<PlayerDataSystem>.Instance.GetDogePlaceStateCount(), j = 0; j < i; j++)
+        for (int i = 0, count = Singleton<PlayerDataSystem>.Instance.GetDogePlaceStateCount(); i < count; i++)
         {
-            DogePlaceState state = Singleton<PlayerDataSystem>.Instance.GetDogePlaceState(j);
+            DogePlaceState state = Singleton<PlayerDataSystem>.Instance.GetDogePlaceState(i);
             if (state.IsOnRace)
             {
-                tmpMoney = TableStation.Load<DogeTable>().ProfitPerUnit(state.ID);
-                totalMoney += tmpMoney * totalMin;
+                totalMoney += TableStation.Load<DogeTable>().ProfitPerUnit(state.ID) * totalMin;
             }
         }
 
@@ -678,7 +674,7 @@ public class GameSystem : SingletonMono<GameSystem>, IUpdateMono, ISpeedSubject
 
     public string GetTrailColor()
     {
-        string tmp = string.Empty;
+        string color = string.Empty;
 
         // Returns black when every colour is taken. That value is not removed from the list, so
         // any number of callers can get it.
@@ -688,28 +684,28 @@ public class GameSystem : SingletonMono<GameSystem>, IUpdateMono, ISpeedSubject
         }
         else if(ListTrailColor.Count == 1)
         {
-            tmp = ListTrailColor[0];
+            color = ListTrailColor[0];
         }
         else
         {
-            int random = Random.Range(0, ListTrailColor.Count);
-            if (random < 0)
+            int index = Random.Range(0, ListTrailColor.Count);
+            if (index < 0)
             {
-                random = 0;
+                index = 0;
             }
 
-            if (random > ListTrailColor.Count - 1)
+            if (index > ListTrailColor.Count - 1)
             {
-                random = ListTrailColor.Count - 1;
+                index = ListTrailColor.Count - 1;
             }
-            tmp = ListTrailColor[random];
+            color = ListTrailColor[index];
         }
 
         // A colour is taken out of the pool so no two racers share one. Callers must return it
         // through PutTrailColor, and a returned duplicate would be handed out again.
-        ListTrailColor.Remove(tmp);
+        ListTrailColor.Remove(color);
 
-        return tmp;
+        return color;
     }
 
     public void PutTrailColor(string color)

@@ -99,25 +99,25 @@ public class NotificationSystem : MonoBehaviour
     {
         // Minutes until offline earnings fill: base 240 plus each owned bonus, e.g. no-ads and 4x
         // gives 240+120+240 = 600.
-        var time = 240;
+        var time = GameSystem.OFFLINE_TIME_LIMIT;
         if (PlayerPrefsSystem.IsNoVideoAd)
         {
-            time += 120;
+            time += GameSystem.OFFLINE_TIME_ADD_NOADS;
         }
 
         if (PlayerPrefsSystem.Is4TimesProfit)
         {
-            time += 240;
+            time += GameSystem.OFFLINE_TIME_ADD_4X;
         }
 
         if (PlayerPrefsSystem.Is8TimesProfit)
         {
-            time += 480;
+            time += GameSystem.OFFLINE_TIME_ADD_8X;
         }
 
         if (PlayerPrefsSystem.Is2TimesProfit)
         {
-            time += 120;
+            time += GameSystem.OFFLINE_TIME_ADD_2X;
         }
 
         var title = TableStation.Load<LocalizationTable>().LocalizationText("Push_OfflineFull");
