@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 /// Bonus animal that loops the track through a state machine. Each tap pays AddMoney; it leaves
 /// after 5 taps or 10 seconds.
 /// </summary>
-public class Rabbit : MonoBehaviour, IUpdateMono, IPointerDownHandler, IEventSystemHandler
+public class Rabbit : MonoBehaviour, IUpdateMono, IPointerDownHandler
 {
     public RabbitStateNow NowState;
 
@@ -83,7 +83,7 @@ public class Rabbit : MonoBehaviour, IUpdateMono, IPointerDownHandler, IEventSys
     private void MathAppearTime()
     {
         AppearTimer += Time.deltaTime;
-        if (AppearTimer >= 10f)
+        if (AppearTimer >= AppearTime)
         {
             InactiveRabbit();
         }
@@ -94,17 +94,17 @@ public class Rabbit : MonoBehaviour, IUpdateMono, IPointerDownHandler, IEventSys
         SingletonMono<MusicSystem>.Instance.PlaySound(SoundName.AddMoney);
         SingletonMono<ValueSystem>.Instance.Money += AddMoney;
         Vector2 position = UIPosition.WorldToUI(RectTransformGetMoneyGroup, TransformRabbit.position);
-        Object.Instantiate(PrefabGetMoneyUI).GetComponent<GetMoneyUI>().SetData(AddMoney, position);
+        Instantiate(PrefabGetMoneyUI).GetComponent<GetMoneyUI>().SetData(AddMoney, position);
         ClickTimes++;
         // The fifth tap pays, plays the final burst and hides the rabbit.
         if (ClickTimes >= 5)
         {
-            Object.Instantiate(PrefabParticleRabbitMoneyLast, TransformRabbit.position, Quaternion.identity);
+            Instantiate(PrefabParticleRabbitMoneyLast, TransformRabbit.position, Quaternion.identity);
             InactiveRabbit();
         }
         else
         {
-            Object.Instantiate(PrefabParticleRabbitMoney, TransformRabbit.position, Quaternion.identity);
+            Instantiate(PrefabParticleRabbitMoney, TransformRabbit.position, Quaternion.identity);
         }
     }
 
@@ -137,18 +137,18 @@ public class Rabbit : MonoBehaviour, IUpdateMono, IPointerDownHandler, IEventSys
     {
         ClickTimes = 0;
         AppearTimer = 0f;
-        int num = SingletonMono<ValueSystem>.Instance.Level;
+        int level = SingletonMono<ValueSystem>.Instance.Level;
         // Capping the exponent at 60 keeps the reward within long: 2^60 × 4 = 2^62.
-        if (num >= 60)
+        if (level >= 60)
         {
-            num = 60;
+            level = 60;
         }
         // Reward is 2^level times a random factor from 1 to 4, truncated: level 5 pays 32 to 128
         // per tap.
-        AddMoney = (long)(Mathf.Pow(2f, (float)num) * Random.Range(1f, 4f));
-        gameObject.SetActive(value: true);
+        AddMoney = (long)(Mathf.Pow(2f, level) * Random.Range(1f, 4f));
+        gameObject.SetActive(true);
         UnityArmatureComponentRabbit.animation.Play("run", -1);
-        Object.Instantiate(PrefabShowSmoke, TransformRabbit.position, Quaternion.identity);
+        Instantiate(PrefabShowSmoke, TransformRabbit.position, Quaternion.identity);
         SingletonMono<MusicSystem>.Instance.PlaySound(SoundName.RabbitActive);
     }
 
@@ -161,7 +161,7 @@ public class Rabbit : MonoBehaviour, IUpdateMono, IPointerDownHandler, IEventSys
         AppearTimer = 0f;
         AddMoney = 0L;
         UnityArmatureComponentRabbit.animation.Stop(null);
-        gameObject.SetActive(value: false);
-        Object.Instantiate(PrefabShowSmoke, TransformRabbit.position, Quaternion.identity);
+        gameObject.SetActive(false);
+        Instantiate(PrefabShowSmoke, TransformRabbit.position, Quaternion.identity);
     }
 }

@@ -32,7 +32,7 @@ public class RabbitStateCircleDown : IRabbitState
         }
         else
         {
-            Speed = 6.2831855f / (5f / Rabbit.Speed * 5f);
+            Speed = Mathf.PI * 2 / (5f / Rabbit.Speed * 5f);
             Angle += Speed * Time.deltaTime;
             // The negative radius makes angle 0 land at (-4.6, -2.7); the path then dips below the
             // centre.

@@ -37,7 +37,7 @@ public class RabbitStateCircleUp : IRabbitState
         {
             // A full circle takes 25 / Speed seconds. At Speed 10 that is 2.5 s, about 2.51 rad/s,
             // so this half takes 1.25 s.
-            Speed = 6.2831855f / (5f / Rabbit.Speed * 5f);
+            Speed = Mathf.PI * 2 / (5f / Rabbit.Speed * 5f);
             Angle += Speed * Time.deltaTime;
             float x = Center.x + Mathf.Cos(Angle) * 4.6f;
             float y = Center.y + Mathf.Sin(Angle) * 4.6f;

@@ -39,35 +39,33 @@ public class ResourceStation
     /// </summary>
     private static string Key(eSourceDirectory dir, string fileName)
     {
-        return string.Format("{0}_{1}", (object)dir, fileName);
+        return string.Format("{0}_{1}", dir, fileName);
     }
     private static string GetRelativePath(eSourceDirectory dir, string fileName)
     {
-        return string.Format("{0}/{1}", (object)dir, fileName);
+        return string.Format("{0}/{1}", dir, fileName);
     }
     private static GameObject Load(eSourceDirectory dir, string prefabName)
     {
-        GameObject obj = GetPrefab(dir, prefabName);
-        obj = GameObject.Instantiate(obj) as GameObject;
-        return obj;
+        GameObject prefab = GetPrefab(dir, prefabName);
+        return GameObject.Instantiate(prefab);
     }
     private static GameObject Load(eSourceDirectory dir, string prefabName, Vector3 position, Quaternion rotation)
     {
-        GameObject obj = GetPrefab(dir, prefabName);
-        obj = GameObject.Instantiate(obj, position, rotation) as GameObject;
-        return obj;
+        GameObject prefab = GetPrefab(dir, prefabName);
+        return GameObject.Instantiate(prefab, position, rotation);
     }
     private static GameObject GetPrefab(eSourceDirectory dir, string prefabName)
     {
-        GameObject obj = GetFromReference(Key(dir, prefabName));
-        if (obj == null)
-            obj = (GameObject)LoadPrefab(dir, prefabName);
-        return obj;
+        GameObject prefab = GetFromReference(Key(dir, prefabName));
+        if (prefab == null)
+            prefab = (GameObject)LoadPrefab(dir, prefabName);
+        return prefab;
     }
-    private static GameObject GetFromReference(string prefab)
+    private static GameObject GetFromReference(string key)
     {
-        if (_GamgeObjects.ContainsKey(prefab))
-            return _GamgeObjects[prefab];
+        if (_GamgeObjects.ContainsKey(key))
+            return _GamgeObjects[key];
         return null;
     }
     /// <summary>
@@ -76,9 +74,9 @@ public class ResourceStation
     /// </summary>
     private static Object LoadPrefab(eSourceDirectory dir, string prefabName)
     {
-        Object obj = Resources.Load(GetRelativePath(dir, prefabName), typeof(GameObject)) as Object;
-        _GamgeObjects.Add(Key(dir, prefabName), obj as GameObject);
-        return obj;
+        Object prefab = Resources.Load(GetRelativePath(dir, prefabName), typeof(GameObject));
+        _GamgeObjects.Add(Key(dir, prefabName), prefab as GameObject);
+        return prefab;
     }
     /// <summary>
     /// Public entry point. The new instance is parented to parent; the cached prefab itself is not
@@ -86,11 +84,10 @@ public class ResourceStation
     /// </summary>
     public static GameObject Load(eSourceDirectory dir, string prefabName, Transform parent)
     {
-        GameObject obj = GetFromReference(Key(dir, prefabName));
-        if (obj == null)
-            obj = (GameObject)LoadPrefab(dir, prefabName);
-        obj = GameObject.Instantiate(obj, parent) as GameObject;
-        return obj;
+        GameObject prefab = GetFromReference(Key(dir, prefabName));
+        if (prefab == null)
+            prefab = (GameObject)LoadPrefab(dir, prefabName);
+        return GameObject.Instantiate(prefab, parent);
     }
     /// <summary>
     /// Loads a plain asset such as a sprite from "Dir/name", cached under the same key form as the

@@ -321,8 +321,8 @@ public class ShopElement : MonoBehaviour
             DoBuy(ID, false);
         }
 
-        string id = string.Format("Doge{0}_1", SingletonMono<GameSystem>.Instance.NowStage);
-        if (ID == id)
+        string stageDoge1ID = string.Format("Doge{0}_1", SingletonMono<GameSystem>.Instance.NowStage);
+        if (ID == stageDoge1ID)
         {
             SingletonMono<UISystem>.Instance.CheckBuyDoge1();
         }

@@ -22,10 +22,10 @@ public class SingletonTable<T, T1> where T : SingletonTable<T, T1>, new() where 
         {
             // The JSON must be an object mapping id strings to row objects.
             TableData = JsonConvert.DeserializeObject<Dictionary<string, T1>>(textAsset.text);
-            foreach (KeyValuePair<string, T1> tableDatum in TableData)
+            foreach (KeyValuePair<string, T1> entry in TableData)
             {
                 // ListID mirrors the dictionary's keys as loaded.
-                ListID.Add(tableDatum.Key);
+                ListID.Add(entry.Key);
             }
         }
     }

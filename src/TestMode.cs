@@ -12,7 +12,7 @@ public class TestMode : SingletonMono<TestMode>
     private void Start()
     {
         // Kept across scene loads, so later scenes use this same instance.
-        Object.DontDestroyOnLoad(base.gameObject);
+        DontDestroyOnLoad(gameObject);
     }
 
     private void Update()

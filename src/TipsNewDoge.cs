@@ -90,10 +90,10 @@ public class TipsNewDoge : GUIBase
 
         // id is the old creature. Its sprite is used for all three fusing images, while the name
         // and spawned clone use the next creature.
-        Sprite Sprite = ResourceStation.LoadAsset<Sprite>(eSourceDirectory.DogeSprite, TableStation.Load<DogeTable>().Name(id));
-        ImageStay.sprite = Sprite;
-        ImageFuseLeft.sprite = Sprite;
-        ImageFuseRight.sprite = Sprite;
+        Sprite oldSprite = ResourceStation.LoadAsset<Sprite>(eSourceDirectory.DogeSprite, TableStation.Load<DogeTable>().Name(id));
+        ImageStay.sprite = oldSprite;
+        ImageFuseLeft.sprite = oldSprite;
+        ImageFuseRight.sprite = oldSprite;
 
         // Each wait matches the 0.25 s tweens, so every step begins after the previous one ends.
         // The new creature appears about 1 s in.
@@ -140,7 +140,7 @@ public class TipsNewDoge : GUIBase
         ClickYes(null);
     }
 
-    private void ClickYes(GameObject gameObject)
+    private void ClickYes(GameObject gameObjectClick)
     {
         SingletonMono<MusicSystem>.Instance.PlaySound(SoundName.ButtonYes);
         Hide();

@@ -291,15 +291,15 @@ public class TutorialSystem : MonoBehaviour
         }
     }
 
-    bool GetIdleDoges(int num, out Doge[] doges)
+    bool GetIdleDoges(int needed, out Doge[] doges)
     {
-        var list = SingletonMono<PlaceSystem>.Instance.TransformsDogePlaces;
+        var places = SingletonMono<PlaceSystem>.Instance.TransformsDogePlaces;
 
-        doges = new Doge[num];
+        doges = new Doge[needed];
         int count = 0;
-        for (int i = 0; i < list.Count; i++)
+        for (int i = 0; i < places.Count; i++)
         {
-            var doge = list[i].GetComponentInChildren<Doge>();
+            var doge = places[i].GetComponentInChildren<Doge>();
 
             if (doge == null)
             {
@@ -319,9 +319,9 @@ public class TutorialSystem : MonoBehaviour
             }
         }
 
-        // Returns true only if exactly num dogs were found; the array may be partly filled when
+        // Returns true only if exactly needed dogs were found; the array may be partly filled when
         // false.
-        return (count >= doges.Length) ? true : false;
+        return count >= doges.Length;
     }
 
     public IEnumerator ShowTutorialFuse(Vector3 start, Vector3 end, eToturialStep step)
