@@ -32,11 +32,11 @@ public class AlbumGroupElement : MonoBehaviour
         // 4 slots.
         int start = 8 * Page;
         int end = start + 8;
-        var datas = TableStation.Load<DogeTable>().ListStageDogeID(SceneManager.GetActiveScene().buildIndex);
+        var dogeIds = TableStation.Load<DogeTable>().ListStageDogeID(SceneManager.GetActiveScene().buildIndex);
 
-        if (end >= datas.Count)
+        if (end >= dogeIds.Count)
         {
-            end = datas.Count;
+            end = dogeIds.Count;
         }
 
         // If start is past the end of the list, the size is negative and the array allocation
@@ -44,16 +44,16 @@ public class AlbumGroupElement : MonoBehaviour
         AlbumElements = new AlbumElement[end - start];
         for (int i = start; i < end; i++)
         {
-            AlbumElements[i - start] = CloneAlbumElement(datas[i]);
+            AlbumElements[i - start] = CloneAlbumElement(dogeIds[i]);
         }
         Destroy(PrefabAlbumElement);
     }
 
     private AlbumElement CloneAlbumElement(string id)
     {
-        var prefab = Instantiate(PrefabAlbumElement, RectTransformThis).GetComponent<AlbumElement>();
-        prefab.SetData(id);
-        return prefab;
+        var albumElement = Instantiate(PrefabAlbumElement, RectTransformThis).GetComponent<AlbumElement>();
+        albumElement.SetData(id);
+        return albumElement;
     }
 
     public void RunShowHave()

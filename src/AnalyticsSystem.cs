@@ -90,12 +90,12 @@ public class AnalyticsSystem
     {
         Init();
         // The level is read from the dog table to choose between the two event shapes.
-        var gl = TableStation.Load<DogeTable>().Level(dogeID);
+        var dogeLevel = TableStation.Load<DogeTable>().Level(dogeID);
         string stage = "_Stage" + SingletonMono<GameSystem>.Instance.NowStage;
         string evName;
         // Levels 10 and below share one event name per stage and carry the dog id, e.g.
         // "MaxDoge_Stage1".
-        if (gl <= 10)
+        if (dogeLevel <= 10)
         {
             evName = "MaxDoge" + stage;
 
@@ -104,11 +104,11 @@ public class AnalyticsSystem
            
             Analytics.CustomEvent(evName, parameters);
         }
-        else if (gl >= 11)
+        else if (dogeLevel >= 11)
         {
             // Levels 11 and up put the level in the name and send the player level instead, e.g.
             // "MaxDoge12_Stage2".
-            evName = "MaxDoge" + gl + stage;
+            evName = "MaxDoge" + dogeLevel + stage;
 
             Dictionary<string, object> parameters = new Dictionary<string, object>();
             parameters.Add("PlayerLevel", Singleton<PlayerDataSystem>.Instance.GetLevel());

@@ -112,8 +112,8 @@ public class Doge : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUp
 
     private void Awake()
     {
-        ChangeProcess = new ChangeTutorial(SwitchDogePlace);
-        RecallProcessTutorial = new RecallTutorial(Empty);
+        ChangeProcess = SwitchDogePlace;
+        RecallProcessTutorial = Empty;
     }
 
     private void Empty()
@@ -128,23 +128,23 @@ public class Doge : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUp
 
     public void TutorialSet()
     {
-        if ((int)Singleton<PlayerDataSystem>.Instance.CurrStep <= (int)eToturialStep.s6_RecallDog)
+        if (Singleton<PlayerDataSystem>.Instance.CurrStep <= eToturialStep.s6_RecallDog)
         {
-            RecallProcessTutorial = new RecallTutorial(TutorialMoveOut);
+            RecallProcessTutorial = TutorialMoveOut;
         }
         else
         {
-            RecallProcessTutorial = new RecallTutorial(Empty);
+            RecallProcessTutorial = Empty;
         }
 
         if (Singleton<PlayerDataSystem>.Instance.IsFinish_One_Stage)
         {
             GameSystem.Tutorial.CheckOpenButton();
-            ChangeProcess = new ChangeTutorial(SwitchDogePlace);
+            ChangeProcess = SwitchDogePlace;
         }
         else
         {
-            ChangeProcess = new ChangeTutorial(Empty);
+            ChangeProcess = Empty;
         }
     }
 
@@ -175,8 +175,7 @@ public class Doge : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUp
 
         ID = dogePlaceState.ID;
         var abName = TableStation.Load<DogeTable>().Name(ID);
-        var obj = ResourceStation.Load(eSourceDirectory.Doge , abName, TransformThis);
-        TransformDogeAnimate = obj.transform;
+        TransformDogeAnimate = ResourceStation.Load(eSourceDirectory.Doge , abName, TransformThis).transform;
         TransformDogeAnimate.localPosition = DogeAnimateLocalPos;
         UnityArmatureComponentDoge = TransformDogeAnimate.GetComponent<UnityArmatureComponent>();
         UnityArmatureComponentDoge.animation.Play(null, -1);
@@ -197,7 +196,7 @@ public class Doge : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUp
             SpriteRendererStay.color = new Color(1f, 1f, 1f, 0.5f);
             DogeRunMy = Instantiate(PrefabDogeRun , dogePlaceState.NowPos , dogePlaceState.NowAngle).GetComponent<DogeRun>();
             DogeRunMy.SetDataByReClone(ID , dogePlaceState.DogeRunStateNow);
-            DogeRunMy.TutorialShow = new DogeRun.Tutorial(ShowTutorial);
+            DogeRunMy.TutorialShow = ShowTutorial;
             SingletonMono<FootPrintGroup>.Instance.MoveInOneDoge();
             TransformDogeAnimate.gameObject.SetActive(false);
             SingletonMono<PlaceSystem>.Instance.ShowShowBackTipsPlace(TransformThis.parent , true);
@@ -340,7 +339,7 @@ public class Doge : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUp
         // Keeps the offset between the finger and the pet, so the pet does not jump to put its
         // origin under the finger. z is set to 0 because ScreenToWorldPoint returns the camera's
         // z.
-        Spacing = (Vector3)Camera.main.ScreenToWorldPoint(eventData.position) - TransformDogeAnimate.position;
+        Spacing = Camera.main.ScreenToWorldPoint(eventData.position) - TransformDogeAnimate.position;
         Spacing.z = 0;
         SpriteRendererStay.color = new Color(1f, 1f, 1f, 0.5f);
         // Raises the armature to sorting order 100 so the dragged pet draws over the other slots;
@@ -494,8 +493,7 @@ public class Doge : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUp
 
     private bool OverlapPoint(Vector2 point)
     {
-        var pos = Camera.main.ScreenToWorldPoint(point);
-        return BoxCollider2DThis.OverlapPoint(pos);
+        return BoxCollider2DThis.OverlapPoint(Camera.main.ScreenToWorldPoint(point));
     }
 
     private bool CanRemove
@@ -517,14 +515,14 @@ public class Doge : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUp
         }
     }
 
-    private void SetDogeAnimatePos(Vector2 pos2)
+    private void SetDogeAnimatePos(Vector2 screenPos)
     {
         if (TransformDogeAnimate == null)
         {
             return;
         }
 
-        var pos = Camera.main.ScreenToWorldPoint(pos2);
+        var pos = Camera.main.ScreenToWorldPoint(screenPos);
         pos.z = 0;
         TransformDogeAnimate.position = pos - Spacing;
     }
@@ -540,8 +538,6 @@ public class Doge : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUp
     private void RefreshSameIDPlace()
     {
         var transformsDogePlaces = SingletonMono<PlaceSystem>.Instance.TransformsDogePlaces;
-        // myIndex is not read in this loop.
-        var myIndex = transformsDogePlaces.IndexOf(TransformThis.parent);
 
         for (int i = 0; i < transformsDogePlaces.Count; i++)
         {
@@ -629,7 +625,7 @@ public class Doge : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUp
             TransformDogeAnimate.gameObject.SetActive(false);
             SingletonMono<PlaceSystem>.Instance.ShowShowBackTipsPlace(TransformThis.parent, true);
             IsOnRace = true;
-            DogeRunMy.TutorialShow = new DogeRun.Tutorial(ShowTutorial);
+            DogeRunMy.TutorialShow = ShowTutorial;
             GameSystem.Tutorial.FinishStep(eToturialStep.s10_DragDogToRace);
             GameSystem.Tutorial.FinishStep(eToturialStep.s4_DragDogToRace);
             TutorialSet();
@@ -652,19 +648,19 @@ public class Doge : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUp
 
         for (int i = 0; i < dogePlaces.Count; i++)
         {
-            var p = dogePlaces[i];
+            var place = dogePlaces[i];
 
-            if (p == TransformThis.parent || !p.gameObject.activeSelf)
+            if (place == TransformThis.parent || !place.gameObject.activeSelf)
             {
                 continue;
             }
 
-            if(IsEnter(p.position))
+            if(IsEnter(place.position))
             {
                 // A slot with more than one child already holds a pet, so dropping there fuses or
                 // swaps; an empty slot is handled by ChangeProcess, which does nothing until the
                 // first stage is finished.
-                if (p.childCount > 1)
+                if (place.childCount > 1)
                 {
                     FuseDoge(i, myIndex);
                 }
@@ -873,7 +869,7 @@ public class Doge : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUp
         TransformThis.localScale = Vector3.one;
         // The box position is kept so that after the reparent the box can slide into the new slot
         // together with the pet.
-        var pos = TransformBox != null ? TransformBox.position : this.gameObject.transform.position;
+        var pos = TransformBox != null ? TransformBox.position : transform.position;
 
         ChangePlace(index);
         if (TransformBox != null)
@@ -944,7 +940,7 @@ public class Doge : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUp
     private void Unboxing()
     {
         IsBoxing = false;
-        Instantiate(PrefabParticleOpenBox, TransformThis.transform.position, Quaternion.identity);
+        Instantiate(PrefabParticleOpenBox, TransformThis.position, Quaternion.identity);
         SingletonMono<MusicSystem>.Instance.PlaySound(SoundName.OpenBox);
         // Once the box is open, the box type given has no effect; only the else branch runs, which
         // hides the box and restores scale and level.
@@ -961,8 +957,7 @@ public class Doge : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUp
             // box shows. A boxed slot reports level -1 so it is never treated as fusable.
             if (TransformBox == null)
             {
-                var obj = ResourceStation.Load(eSourceDirectory.Box , string.Format("{0}", boxType), this.transform);
-                TransformBox = obj.transform;
+                TransformBox = ResourceStation.Load(eSourceDirectory.Box , string.Format("{0}", boxType), this.transform).transform;
                 TransformBox.localPosition = BoxAnimateLocalPos;
             }
 

@@ -85,8 +85,7 @@ public class DogeRun : MonoBehaviour, IUpdateMono, ISpeedObserver, IPointerDownH
         { 
             // Goes through double and truncates back to long, so a 1,000 profit becomes 1,100, but
             // 15 becomes 16 (16.5 truncated).
-            double _MoneyChange = (double)_Money * 1.1 ;
-            _Money = (long)_MoneyChange; 
+            _Money = (long)(_Money * 1.1);
         }
 
         SingletonMono<MusicSystem>.Instance.PlaySound(SoundName.DogeRunGoEnd);
@@ -158,18 +157,17 @@ public class DogeRun : MonoBehaviour, IUpdateMono, ISpeedObserver, IPointerDownH
     //計算當前每秒獲利
     public long NowMoneyPerSec()
     {
-        long long_MoneyPerSec = 0;
-        long_MoneyPerSec = TableStation.Load<DogeTable>().MoneyPerSec(ID);
-        long_MoneyPerSec = IAP_Magnification( long_MoneyPerSec );
+        long _MoneyPerSec = TableStation.Load<DogeTable>().MoneyPerSec(ID);
+        _MoneyPerSec = IAP_Magnification( _MoneyPerSec );
 
         if (IsClickSpeedUp)
         {
             // Rounding to 2 decimals has no effect once cast to long, so this truncates: 100 per
             // second gives 130, 7 gives 9 (9.1).
-            long_MoneyPerSec = (long)System.Math.Round(long_MoneyPerSec * MULTIPLE_SpeedClick, 2);
+            _MoneyPerSec = (long)System.Math.Round(_MoneyPerSec * MULTIPLE_SpeedClick, 2);
         }
 
-        return long_MoneyPerSec;
+        return _MoneyPerSec;
     }
     #endregion
 
@@ -226,34 +224,34 @@ public class DogeRun : MonoBehaviour, IUpdateMono, ISpeedObserver, IPointerDownH
     {
         // Speed is always rebuilt from StaticSpeed, never from the current speed, so repeated
         // calls never compound. With StaticSpeed 10, both boosts give 10 * 2 * 1.3 = 26.
-        float _Temp = 0;
+        float _NewSpeed = 0;
 
         //加速器開啟、點擊開啟
         if (SingletonMono<GameSystem>.Instance.IsSpeedUp && IsClickSpeedUp)
         {
-            _Temp = StaticSpeed * MULTIPLE_SpeedUp * MULTIPLE_SpeedClick;
+            _NewSpeed = StaticSpeed * MULTIPLE_SpeedUp * MULTIPLE_SpeedClick;
             // The trail is on whenever any boost is active and off only when neither is.
             if (!TrailRendererSpeedUpTaril.enabled) TrailRendererSpeedUpTaril.enabled = true;
         }
         //加速器沒開啟，點擊開啟
         else if (!SingletonMono<GameSystem>.Instance.IsSpeedUp && IsClickSpeedUp)
         {
-            _Temp = StaticSpeed * MULTIPLE_SpeedClick;
+            _NewSpeed = StaticSpeed * MULTIPLE_SpeedClick;
             if (!TrailRendererSpeedUpTaril.enabled) TrailRendererSpeedUpTaril.enabled = true;
         }
         //加速器開啟，點擊沒開啟
         else if (SingletonMono<GameSystem>.Instance.IsSpeedUp && !IsClickSpeedUp)
         {
-            _Temp = StaticSpeed * MULTIPLE_SpeedUp;
+            _NewSpeed = StaticSpeed * MULTIPLE_SpeedUp;
             if (!TrailRendererSpeedUpTaril.enabled) TrailRendererSpeedUpTaril.enabled = true;
         }
         else
         {
-            _Temp = StaticSpeed;
+            _NewSpeed = StaticSpeed;
             if (TrailRendererSpeedUpTaril.enabled) TrailRendererSpeedUpTaril.enabled = false;
         }
 
-        speed = _Temp;
+        speed = _NewSpeed;
     }
     #endregion
 
@@ -346,8 +344,7 @@ public class DogeRun : MonoBehaviour, IUpdateMono, ISpeedObserver, IPointerDownH
         SingletonMono<GameSystem>.Instance.RefreshMoneyPerSec();
 
         //UI
-        string Name = TableStation.Load<DogeTable>().Name(ID) + "_Run";
-        TransformDogeRunAnimate = ResourceStation.Load(eSourceDirectory.DogeRun, Name, TransformDogeRun).transform;
+        TransformDogeRunAnimate = ResourceStation.Load(eSourceDirectory.DogeRun, TableStation.Load<DogeTable>().Name(ID) + "_Run", TransformDogeRun).transform;
         TransformDogeRunAnimate.localPosition = Vector3.zero;
         TransformDogeRunAnimate.localRotation = Quaternion.Euler(0, 0, -90);
 
@@ -377,12 +374,12 @@ public class DogeRun : MonoBehaviour, IUpdateMono, ISpeedObserver, IPointerDownH
     private const float MIN_DURATION = 0.02f;
     private const float MAX_STARTLIFETIME = 1f;
     private const float MIN_STARTLIFETIME = 0.2f;
-    private void SetSmokeData(float speed)
+    private void SetSmokeData(float tableSpeed)
     {
         // Percent is 1 at a table speed of 5.75; duration then ranges from 0.02 to 0.1 and
         // lifetime from 0.2 to 1. Above 5.75 both go past their max, for example 11.5 gives
         // duration 0.18.
-        float _Percent = speed / DEFAULT_SPEED;
+        float _Percent = tableSpeed / DEFAULT_SPEED;
 
         float _Duration = (MAX_DURATION - MIN_DURATION) * _Percent;
         float _LifeTime = (MAX_STARTLIFETIME - MIN_STARTLIFETIME) * _Percent;
@@ -410,7 +407,7 @@ public class DogeRun : MonoBehaviour, IUpdateMono, ISpeedObserver, IPointerDownH
     //顯示目前獲利金額
     public void ShowGetProfit(long profit)
     {
-        GameObject getMoneyUI = Instantiate(PrefabGetMoneyUI) as GameObject;
+        GameObject getMoneyUI = Instantiate(PrefabGetMoneyUI);
         // The popup is placed at a fixed x of -440 and at the dog's current height.
         getMoneyUI.GetComponent<GetMoneyUI>().SetData(profit, Vector2.right * -440 + Vector2.up * transform.position.y);
     }
