@@ -24,8 +24,7 @@ public class UIStation : SingletonMono<UIStation>
 
     public static T Canvas<T>() where T : GUIBase
     {
-        Type classType = typeof(T);
-        eUI eui = GetUIClassType(classType);
+        eUI eui = GetUIClassType(typeof(T));
         // Returns null for an unregistered type; callers here dereference the result directly.
         GUIBase ui = collection.ContainsKey(eui) ? collection[eui] : null;
         return ui as T;
@@ -34,8 +33,7 @@ public class UIStation : SingletonMono<UIStation>
     static eUI GetUIClassType(Type sourceType)
     {
         // Linear scan of every eUI value on each lookup; types with no match map to eUI.None.
-        var array = Enum.GetValues(typeof(eUI));
-        foreach (eUI eui in array)
+        foreach (eUI eui in Enum.GetValues(typeof(eUI)))
         {
             if (aUIAttribute.GetClassType(eui) == sourceType) return eui;
         }

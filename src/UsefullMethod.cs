@@ -33,8 +33,8 @@ public class UsefullMethod
 
         var minutes = seconds / 60;
         var second = seconds % 60;
-        string minutesResult = ((int)minutes >= 10 ? string.Empty : "0") + (int)minutes;
-        string secondResult = ((int)second >= 10 ? string.Empty : "0") + (int)second;
+        string minutesResult = (minutes >= 10 ? string.Empty : "0") + minutes;
+        string secondResult = (second >= 10 ? string.Empty : "0") + second;
         return string.Format("{0}:{1}", minutesResult, secondResult);
     }
 
@@ -45,33 +45,33 @@ public class UsefullMethod
         // reaches.
         if (money >= ONE_Quadrillion)
         {
-            double quadrillion = ((double)money / 1000000000000000.0);
+            double quadrillion = (double)money / ONE_Quadrillion;
             // The decimal point is swapped for a comma, so 2.5e15 gives "2,500" followed by the
             // suffix.
             return quadrillion.ToString(TDP_Format).Replace('.', ',') + NUMERAL_T;
         }
         else if (money >= ONE_TRILLION)
         {
-            double trillion = ((double)money / 1000000000000.0);
+            double trillion = (double)money / ONE_TRILLION;
             return trillion.ToString(TDP_Format).Replace('.', ',') + NUMERAL_B;
         }
         else
         if (money >= ONE_BILLION)
         {
-            double billion = ((double)money / 1000000000.0f);
+            double billion = (double)money / ONE_BILLION;
             return billion.ToString(TDP_Format).Replace('.', ',') + NUMERAL_M;            
         }
         else
         if (money >= ONE_MILLION)
         {
-            double million = ((double)money / 1000000.0f);
+            double million = (double)money / ONE_MILLION;
             return million.ToString(TDP_Format).Replace('.', ',') + NUMERAL_K;            
         }
         else
         if (money >= ONE_THOUSAND)
         {
             // The thousands tier adds no suffix: 1234 gives 1.234 and is shown as "1,234".
-            double thousand = ((double)money / 1000.0f);            
+            double thousand = (double)money / ONE_THOUSAND;            
             return thousand.ToString(TDP_Format).Replace('.', ',');            
         }
         else        
@@ -86,24 +86,24 @@ public class UsefullMethod
     {
         if (money >= ONE_Quadrillion)
         {
-            double quadrillion = ((double)money / 1000000000000000.0);            
+            double quadrillion = (double)money / ONE_Quadrillion;            
             //小於3位數用TDP_Format表示
             //大於3位數用TDP_Format_4Digit                  
             if ((int)(money / ONE_Quadrillion) >= 100)
             {
-                quadrillion = ((double)money / 1000000000000000.0);
+                quadrillion = (double)money / ONE_Quadrillion;
                 // 123,456e15 is shown as "123.5Q" because "0.0" rounds the second decimal.
                 return quadrillion.ToString(TDP_Format_4Digit_100) + NUMERAL_Q;
             }
             else if ((int)(money / ONE_Quadrillion) >= 10)
             {
-                quadrillion = ((double)money / 1000000000000000.0);
+                quadrillion = (double)money / ONE_Quadrillion;
                 // 12,345e15 is shown as "12.35Q".
                 return quadrillion.ToString(TDP_Format_4Digit_10) + NUMERAL_Q;
             }
             else 
             {
-                quadrillion = ((double)money / 1000000000000000.0);
+                quadrillion = (double)money / ONE_Quadrillion;
                 // 1,234e15 is shown as "1.234Q".
                 return quadrillion.ToString(TDP_Format) + NUMERAL_Q;
             }
@@ -117,17 +117,17 @@ public class UsefullMethod
             if ((int)(money / ONE_TRILLION) >= 100)
             {
                 // Same tiering for trillions, e.g. 456,700,000,000,000 gives "456.7T".
-                double trillion = ((double)money / 1000000000000.0);
+                double trillion = (double)money / ONE_TRILLION;
                 return trillion.ToString(TDP_Format_4Digit_100) + NUMERAL_T;
             }
             else if ((int)(money / ONE_TRILLION) >= 10)
             {
-                double trillion = ((double)money / 1000000000000.0);
+                double trillion = (double)money / ONE_TRILLION;
                 return trillion.ToString(TDP_Format_4Digit_10) + NUMERAL_T;
             }
             else
             {
-                double trillion = ((double)money / 1000000000000.0);
+                double trillion = (double)money / ONE_TRILLION;
                 return trillion.ToString(TDP_Format) + NUMERAL_T;
             }
         }
@@ -137,17 +137,17 @@ public class UsefullMethod
             // Same tiering for billions, e.g. 15,250,000,000 gives "15.25B".
             if ((int)(money / ONE_BILLION) >= 100)            
             {
-                double billion = ((double)money / 1000000000.0f);
+                double billion = (double)money / ONE_BILLION;
                 return billion.ToString(TDP_Format_4Digit_100) + NUMERAL_B;   
             }
             else if ((int)(money / ONE_BILLION) >= 10)
             {
-                double billion = ((double)money / 1000000000.0f);
+                double billion = (double)money / ONE_BILLION;
                 return billion.ToString(TDP_Format_4Digit_10) + NUMERAL_B;
             }
             else
             {
-                double billion = ((double)money / 1000000000.0f);
+                double billion = (double)money / ONE_BILLION;
                 return billion.ToString(TDP_Format) + NUMERAL_B;
             }
         }
@@ -157,17 +157,17 @@ public class UsefullMethod
             // Same tiering for millions, e.g. 3,141,000 gives "3.141M".
             if ((int)(money / ONE_MILLION) >= 100)
             {
-                double million = ((double)money / 1000000.0f);
+                double million = (double)money / ONE_MILLION;
                 return million.ToString(TDP_Format_4Digit_100) + NUMERAL_M;
             }
             else if ((int)(money / ONE_MILLION) >= 10)
             {
-                double million = ((double)money / 1000000.0f);
+                double million = (double)money / ONE_MILLION;
                 return million.ToString(TDP_Format_4Digit_10) + NUMERAL_M;
             }
             else
             {
-                double million = ((double)money / 1000000.0f);
+                double million = (double)money / ONE_MILLION;
                 return million.ToString(TDP_Format) + NUMERAL_M;
             }
         }
@@ -177,17 +177,17 @@ public class UsefullMethod
             // Same tiering for thousands, e.g. 123,456 gives "123.5K" and 12,345 gives "12.35K".
             if ((int)(money / ONE_THOUSAND) >= 100)
             {
-                double thousand = ((double)money / 1000.0f);
+                double thousand = (double)money / ONE_THOUSAND;
                 return thousand.ToString(TDP_Format_4Digit_100) + NUMERAL_K;
             }
             else if ((int)(money / ONE_THOUSAND) >= 10)
             {
-                double thousand = ((double)money / 1000.0f);
+                double thousand = (double)money / ONE_THOUSAND;
                 return thousand.ToString(TDP_Format_4Digit_10) + NUMERAL_K;
             }
             else
             {
-                double thousand = ((double)money / 1000.0f);
+                double thousand = (double)money / ONE_THOUSAND;
                 // Below ten thousand the value takes a comma and no "K", e.g. 1234 gives "1,234".
                 return thousand.ToString(TDP_Format).Replace('.', ',');
             }
@@ -240,11 +240,11 @@ public class UsefullMethod
     {
         // The dog's Type chooses the voice group. Each group has two variants picked with equal
         // chance.
-        var dt = TableStation.Load<DogeTable>();
+        var dogeTable = TableStation.Load<DogeTable>();
         // Types other than 0, 1 and 2 keep this default sound.
         SoundName name = SoundName.Doge_S_1;
 
-        switch (dt.Type(id))
+        switch (dogeTable.Type(id))
         {
             case 0:
                 // Range(0f, 1f) below 0.5 picks the first voice, otherwise the second.

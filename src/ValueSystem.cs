@@ -25,8 +25,8 @@ public class ValueSystem : SingletonMono<ValueSystem>
         {
             // Stored values are capped at 99, which is the same cap LevelUp checks.
             level = value;
-            if (level >= 99)
-                level = 99;
+            if (level >= GameSystem.MaxLevel)
+                level = GameSystem.MaxLevel;
             Singleton<PlayerDataSystem>.Instance.SetLevel(level);
             TextLevel.text = level.ToString();
             // The bar's maximum is the table value for the current level; a level missing from
@@ -162,7 +162,7 @@ public class ValueSystem : SingletonMono<ValueSystem>
 
     void LevelUp()
     {
-        if (Level >= 99) { return; }
+        if (Level >= GameSystem.MaxLevel) { return; }
         // The threshold of the level being left; it is taken off once the level has risen.
         long need = TableStation.Load<ExpTable>().Exp(Level.ToString());
         long moneyAdd = 0;
@@ -191,8 +191,8 @@ public class ValueSystem : SingletonMono<ValueSystem>
             // Level 13 and above reward the cost of a creature four levels below the best one
             // owned, in the current stage. For example, a best level of 10 at new level 15 gives
             // BaseCost of level 6 times 2, plus 1,700,000.
-            int addStageLevelBonus = dogeTable.Level(Singleton<PlayerDataSystem>.Instance.GetMaxDogeID()) - 4;
-            string dogeID = dogeTable.LevelToID(stage, addStageLevelBonus);
+            int rewardDogeLevel = dogeTable.Level(Singleton<PlayerDataSystem>.Instance.GetMaxDogeID()) - 4;
+            string dogeID = dogeTable.LevelToID(stage, rewardDogeLevel);
             moneyAdd = dogeTable.BaseCost(dogeID) * 2 + (Level + 2) * 100000;
         }
 
