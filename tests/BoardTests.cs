@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>The board jobs (JOBS.md 2-8, 26, 27), each played once through the built scenes.</summary>
+/// <summary>Buying, merging, racing, selling, levels, boxes, the rabbit, the cheat button and the drag hint, each played once through the built scenes.</summary>
 public class BoardTests
 {
     /// <summary>

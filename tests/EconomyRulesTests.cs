@@ -3,7 +3,7 @@ using System.Linq;
 using Xunit;
 using static EconomyTests;
 
-/// <summary>The rules and error paths behind the economy jobs.</summary>
+/// <summary>The rules and error paths behind offline earnings, the shop, ads, purchases, speed-up and the save.</summary>
 public class EconomyRulesTests
 {
     static int Count(Play play, string what) => Line(play.Show(), "board:").Split('|').Count(s => s.Trim().EndsWith(what));

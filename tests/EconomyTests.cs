@@ -3,7 +3,7 @@ using System.Linq;
 using UTNotifications;
 using Xunit;
 
-/// <summary>Jobs 9-12, 20, 21: speed-up, offline earnings, shop, in-app purchases, save, notifications.</summary>
+/// <summary>Speed-up, offline earnings, shop, in-app purchases, save, notifications.</summary>
 public class EconomyTests
 {
     /// <summary>
