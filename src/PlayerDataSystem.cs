@@ -156,15 +156,13 @@ public partial class PlayerDataSystem : Singleton<PlayerDataSystem>
         {
             if (PlayerPrefsSystem.SaveDataString != PlayerPrefsSystem.NO_DATA)
             {
+                if (PlayerPrefsSystem.ReadSaveType == 1)
                 {
-                    if (PlayerPrefsSystem.ReadSaveType == 1)
-                    {
-                        LoadRoot(true);
-                    }
-                    else
-                    {
-                        LoadRoot(false);
-                    }
+                    LoadRoot(true);
+                }
+                else
+                {
+                    LoadRoot(false);
                 }
             }
             else
